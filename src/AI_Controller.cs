@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Both Unity callbacks are empty, so it does nothing.
+/// </summary>
+public class AI_Controller : MonoBehaviour {
+
+    // Use this for initialization
+    void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	}
+}
