@@ -604,10 +604,10 @@ public class ModeController : MonoBehaviour {
         temp_lobbyPlayerCar.Add(cont6);
 
         setCar(cont6[0], cont6[1], cont6[2], cont6[4]);
-        if (cont6[2] == "1") {
+        if (cont6[2] == "1" && cont6[3] == "True") {
           ModeController.instance.playerInTeam_1 += 1;
         }
-        if (cont6[2] == "2") {
+        if (cont6[2] == "2" && cont6[3] == "True") {
           ModeController.instance.playerInTeam_2 += 1;
         }
         break;

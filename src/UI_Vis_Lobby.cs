@@ -289,7 +289,7 @@ public class UI_Vis_Lobby : MonoBehaviour, IVisWindow
 
         players_IDs.Add(playerID);
         // Team and car start as "0" and empty strings until updatePlayer fills them.
-        players_Info.Add(new string[] { playerID, playerName, playerLevel, "Ava_0", "0", string.Empty , string.Empty });
+        players_Info.Add(new string[] { playerID, playerName, playerLevel, playerAvatar, "0", string.Empty , string.Empty });
 
         updatePlayerList();
     }

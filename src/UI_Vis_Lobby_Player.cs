@@ -84,7 +84,7 @@ public class UI_Vis_Lobby_Player : MonoBehaviour
         player_Setuped.SetActive(true);
 
         // Устанавливаем информацию о машине
-        Service_Editor_Cars.Service_Editor_Cars_Item carInfo = Service_Editor_Cars.instance.getCarByID(carID);
+        Service_Editor_Cars.Service_Editor_Cars_Item carInfo = car = Service_Editor_Cars.instance.getCarByID(carID);
         if (car_name)
         {
             car_name.text = carInfo.DisplayName;

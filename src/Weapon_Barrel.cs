@@ -133,7 +133,7 @@ public class Weapon_Barrel : MonoBehaviour
                 if(myPlayer.GetComponent<Car_Setup>().isBot == false)
                 {
                     myPlayer.GetComponent<Weapon_BarrelController>().clearBarrel(this);
-                    myPlayer.GetComponent<Weapon_BarrelController>().viewMessage("" + bangPlayerID);
+                    myPlayer.GetComponent<Weapon_BarrelController>().viewMessage("" + myCar.GetComponent<Car_Sync>().username);
                 }
                         
         Destroy(gameObject);

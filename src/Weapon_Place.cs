@@ -143,11 +143,12 @@ public class Weapon_Place : MonoBehaviour
         weaponItem = Service_Editor_Weapons.instance.getWeaponByID(weaponName);
 
         // Bots deal 20% less damage, for example 50 becomes 40.
+        int damage = weaponItem.damage;
         if (car.carSetup.isBot) {
-            weaponItem.damage = Mathf.RoundToInt(weaponItem.damage - weaponItem.damage * 0.2f);
+            damage = Mathf.RoundToInt(weaponItem.damage - weaponItem.damage * 0.2f);
         }
 
-        turretController.GetComponent<F3DFXController>().setup(weaponItem.damage, weaponItem.rateFire, car);
+        turretController.GetComponent<F3DFXController>().setup(damage, weaponItem.rateFire, car);
     }
 
     /// <summary>

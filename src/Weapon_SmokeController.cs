@@ -112,7 +112,7 @@ public class Weapon_SmokeController : Photon.MonoBehaviour
         // Needs x, y and z. A null or shorter payload is ignored.
         if (cont == null || cont.Length < 3) return;
 
-        timerDestroy = 0;
+        timerDestroy = 0; isTimerDestroy = true;
         smokeSpawned = Instantiate(smokePrefab, new Vector3(cont[0], cont[1], cont[2]), Quaternion.identity);
         // The cloud is unparented so it stays in place when the car moves on.
         smokeSpawned.transform.parent = null;
