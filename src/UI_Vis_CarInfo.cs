@@ -87,7 +87,7 @@ public class UI_Vis_CarInfo : MonoBehaviour, IVisWindow {
 				// against the catalogue requirement.
 				img_progress.fillAmount = (float.Parse(Service_PlayerData.instance.getCarCraft(carItem.ItemId).ToString())/float.Parse(carItem.req_Craft.ToString()));
 				txt_progress.text = "" + Service_PlayerData.instance.getCarCraft(carItem.ItemId) + "/" + carItem.req_Craft;
-				txt_needPlansForCraft.text = txt_needPlansForCraft.text + "Нехватает " + (carItem.req_Craft - Service_PlayerData.instance.getCarCraft(carItem.ItemId)) + " чертежей для сборки";
+				txt_needPlansForCraft.text = "Нехватает " + (carItem.req_Craft - Service_PlayerData.instance.getCarCraft(carItem.ItemId)) + " чертежей для сборки";
 				progress_full.SetActive(false);
 			}
 		}else{

@@ -129,13 +129,13 @@ public class UI_Vis_MainMenu : MonoBehaviour, IVisWindow
                 UI_Func_Controller.instance.openWindow("CarInfo", true, false);
                 break;
             case "weapon":
-                Service_Garage.instance.temp_weaponID = recItemView[1];
+                Service_Garage.instance.temp_weaponID = recItemView[1]; Service_Garage.instance.temp_weaponCount = Service_PlayerData.instance.getWeaponByID(recItemView[1]).weaponCount;
                 Service_Garage.instance.temp_clickInfoItem_Action = "Craft";
 
                 UI_Func_Controller.instance.openWindow("WeaponInfo", true, false);
                 break;
             case "weaponCraft":
-                Service_Garage.instance.temp_weaponID = recItemView[1];
+                Service_Garage.instance.temp_weaponID = recItemView[1]; Service_Garage.instance.temp_weaponCount = Service_PlayerData.instance.getWeaponByID(recItemView[1]).weaponCount;
                 Service_Garage.instance.temp_clickInfoItem_Action = "Upgrade";
 
                 UI_Func_Controller.instance.openWindow("WeaponInfo", true, false);

@@ -1,0 +1,4 @@
+// Service_PlayerData.cs has `using UI;`: the namespace only has to exist.
+namespace UI
+{
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Строка итогового списка наград из ящика: название, картинка, кол-во.
+/// </summary>
+public class UI_Vis_CrateRewardList : MonoBehaviour {
+	public Text txt_Name;
+	public Image img;
+	public Text txt_Num;
+
+	public void setup(Service_Editor_CrateItems_Item item){
+		txt_Name.text = item.displayName;
+		img.sprite = item.img;
+		txt_Num.text = "x" + item.num;
+	}
+}

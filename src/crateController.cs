@@ -1,0 +1,54 @@
+using UnityEngine;
+
+/// <summary>
+/// Модель ящика в окне LootBox: закрыт, открыт (первый тап), выдача наград (следующие тапы).
+/// </summary>
+public class crateController : MonoBehaviour
+{
+    public MeshRenderer crateRenderer;
+    public GameObject closedState;
+    public GameObject openedState;
+    public GameObject rewardEffect;
+
+    public Service_Editor_Crates.Service_Editor_Crates_Item crateItem;
+    public bool isOpened;
+    public int rewardsOut;
+    public bool isEmpty;
+
+    /// <summary>
+    /// ящик из каталога: его текстура на модели, крышка закрыта
+    /// </summary>
+    public void setup(Service_Editor_Crates.Service_Editor_Crates_Item item)
+    {
+        crateItem = item;
+        crateRenderer.material.mainTexture = item.skin;
+        isOpened = false;
+        isEmpty = false;
+        rewardsOut = 0;
+        closedState.SetActive(true);
+        openedState.SetActive(false);
+        rewardEffect.SetActive(false);
+    }
+
+    public void Open()
+    {
+        isOpened = true;
+        closedState.SetActive(false);
+        openedState.SetActive(true);
+    }
+
+    /// <summary>
+    /// из ящика вылетает награда; после последней он пуст
+    /// </summary>
+    public void GetReward(bool isLast = false)
+    {
+        rewardsOut++;
+        rewardEffect.SetActive(false);
+        rewardEffect.SetActive(true);
+        if (isLast)
+        {
+            isEmpty = true;
+            openedState.SetActive(false);
+        }
+    }
+}
