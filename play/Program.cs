@@ -1,0 +1,179 @@
+// The start: does the host's part of the engine. It registers the scene builders, loads the first scene,
+// runs the frames and reads the player's clicks as typed commands, one a line (see README.md).
+using System;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		Console.OutputEncoding = Encoding.UTF8;
+		Scenes.RegisterAll();
+		SceneManager.LoadScene("test_garage");
+		EngineHost.Run(1f);
+		Console.WriteLine("ready: type show, send, type, key, wait or quit");
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			if (!Execute(line.Trim(), Console.Out))
+				break;
+		}
+		return 0;
+	}
+
+	/// <summary>Runs one typed command; false on quit.</summary>
+	public static bool Execute(string line, TextWriter output)
+	{
+		if (line.Length == 0 || line.StartsWith("#"))
+			return true;
+		string[] parts = line.Split(new[] { ' ' }, 2);
+		string rest = parts.Length > 1 ? parts[1].Trim() : "";
+		switch (parts[0])
+		{
+			case "quit":
+				return false;
+			case "wait":
+				float seconds;
+				if (float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+					EngineHost.Run(seconds);
+				else
+					output.WriteLine("wait: not a number of seconds: " + rest);
+				break;
+			case "show":
+				Show(output);
+				break;
+			case "send":
+				Send(rest, output);
+				break;
+			case "type":
+				TypeText(rest, output);
+				break;
+			case "key":
+				Key(rest, output);
+				break;
+			default:
+				output.WriteLine("unknown command: " + parts[0]);
+				break;
+		}
+		return true;
+	}
+
+	static void Send(string rest, TextWriter output)
+	{
+		string[] p = rest.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		if (p.Length < 2)
+		{
+			output.WriteLine("send: usage send <object path> <method> [argument]");
+			return;
+		}
+		GameObject go = Find(p[0]);
+		if (go == null)
+		{
+			output.WriteLine("no object: " + p[0]);
+			return;
+		}
+		if (p.Length > 2)
+			go.SendMessage(p[1], ParseArgument(p[2]));
+		else
+			go.SendMessage(p[1]);
+		EngineHost.Frame();
+	}
+
+	static object ParseArgument(string s)
+	{
+		int i;
+		float f;
+		bool b;
+		if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) return i;
+		if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) return f;
+		if (bool.TryParse(s, out b)) return b;
+		return s;
+	}
+
+	static void TypeText(string rest, TextWriter output)
+	{
+		string[] p = rest.Split(new[] { ' ' }, 2);
+		GameObject go = Find(p[0]);
+		InputField field = go != null ? go.GetComponent<InputField>() : null;
+		if (field == null)
+		{
+			output.WriteLine("no input field: " + p[0]);
+			return;
+		}
+		field.text = p.Length > 1 ? p[1] : "";
+		EngineHost.Frame();
+	}
+
+	static void Key(string rest, TextWriter output)
+	{
+		string[] p = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+		float value;
+		if (p.Length < 2 || !float.TryParse(p[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+		{
+			output.WriteLine("key: usage key <key or axis> <value>");
+			return;
+		}
+		KeyCode key;
+		if (Enum.TryParse(p[0], true, out key))
+			Input.SetKey(key, value != 0f);
+		else
+			Input.SetAxis(p[0], value);
+		EngineHost.Frame();
+	}
+
+	static void Show(TextWriter output)
+	{
+		output.WriteLine("scene: " + SceneManager.GetActiveScene().name);
+		StringBuilder windows = new StringBuilder();
+		foreach (UI_Vis_Window w in UnityEngine.Object.FindObjectsOfType<UI_Vis_Window>())
+			if (w.gameObject.activeInHierarchy)
+				windows.Append(windows.Length > 0 ? ", " : "").Append(w.gameObject.name.Replace("(Clone)", ""));
+		output.WriteLine("windows: " + (windows.Length > 0 ? windows.ToString() : "-"));
+		output.WriteLine("screen: " + Screen.width + "x" + Screen.height + ", quality " + QualitySettings.GetQualityLevel());
+		foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
+			if (t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
+				output.WriteLine(PathOf(t.transform) + ": " + t.text.Replace("\n", " | "));
+		foreach (InputField f in UnityEngine.Object.FindObjectsOfType<InputField>())
+			if (f.gameObject.activeInHierarchy)
+				output.WriteLine(PathOf(f.transform) + ": [input: " + f.text + "]");
+		foreach (Image i in UnityEngine.Object.FindObjectsOfType<Image>())
+			if (i.gameObject.activeInHierarchy && i.sprite != null)
+				output.WriteLine(PathOf(i.transform) + ": [" + i.sprite.name + "]");
+	}
+
+	/// <summary>The object's path as show prints it; the n-th of siblings with the same name gets "#n" (n from 2).</summary>
+	public static string PathOf(Transform t)
+	{
+		string name = t.name;
+		if (t.parent != null)
+		{
+			int n = 0;
+			for (int i = 0; i < t.parent.childCount && t.parent.GetChild(i) != t; i++)
+				if (t.parent.GetChild(i).name == t.name)
+					n++;
+			if (n > 0)
+				name += "#" + (n + 1);
+		}
+		return t.parent == null ? name : PathOf(t.parent) + "/" + name;
+	}
+
+	/// <summary>An active object by name or path, as GameObject.Find; a path with "#n" names the n-th of
+	/// same-named siblings, as show prints them.</summary>
+	public static GameObject Find(string path)
+	{
+		if (!path.Contains("#"))
+			return GameObject.Find(path);
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+		{
+			string full = PathOf(t);
+			if (full == path || full.EndsWith("/" + path))
+				return t.gameObject;
+		}
+		return null;
+	}
+}
