@@ -130,7 +130,7 @@ public class UI_Vis_CarInfo : MonoBehaviour, IVisWindow {
 	}
 	
 	public void click_select(){
-		if(carInfo.carID != Service_PlayerData.instance.carInfoCurr.carID)
+		if(carInfo.carID != Service_PlayerData.instance.carInfoCurr?.carID)
 		{
 			// The slot number is saved and written back afterwards, because selectCar and closing
 			// the popup run in between.

@@ -54,7 +54,7 @@ public class UI_Vis_Cars : MonoBehaviour, IVisWindow {
 			}
 		}
 
-		skin.sprite = Service_Editor_Skins.instance.getItem(Service_PlayerData.instance.carInfoCurr.carSkin).icon;
+		skin.sprite = Service_Editor_Skins.instance.getItem(Service_PlayerData.instance.carInfoCurr?.carSkin)?.icon;
 	}
 
 	public void click_Play(){

@@ -105,7 +105,7 @@ public class UI_Vis_Cars_Slot : MonoBehaviour {
 
 	public void click_SelectCar(){
 		Service_PlayerData.instance.updateSkinsOnCar();
-		if(carInfo.carID != Service_PlayerData.instance.carInfoCurr.carID)
+		if(carInfo.carID != Service_PlayerData.instance.carInfoCurr?.carID)
 		{
 			Service_Garage.instance.selectCar(numSlot, true);
 		}
