@@ -1,6 +1,7 @@
 // Stand-in for the networking library's PUN classic entry point (PhotonNetwork). No server: one client in
 // this process, its rooms kept in memory. What a server would answer (connect, join, create, the echo of
-// an event) arrives at the start of the next frame; RPCs run at once, as PUN runs them locally.
+// an event) arrives in the next frame, dispatched from the kept handler's Update as PUN's handler does (so
+// a newly loaded scene's objects have had their Start); RPCs run at once, as PUN runs them locally.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -57,6 +58,7 @@ public static class PhotonNetwork
 		public List<Room> rooms = new List<Room>();
 		public int lastViewId, lastSceneViewId;
 		public float nextSerialize;
+		public List<Action> answers = new List<Action>();
 	}
 
 	static State state;
@@ -83,7 +85,7 @@ public static class PhotonNetwork
 		if (s.connected || s.connecting)
 			return false;
 		s.connecting = true;
-		EngineHost.NextFrame(delegate
+		answer(delegate
 		{
 			s.connecting = false;
 			s.connected = true;
@@ -97,7 +99,7 @@ public static class PhotonNetwork
 	{
 		if (!s.connected || room != null)
 			return false;
-		EngineHost.NextFrame(delegate
+		answer(delegate
 		{
 			Room created = new Room(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName, roomOptions ?? new RoomOptions());
 			s.rooms.Add(created);
@@ -110,7 +112,7 @@ public static class PhotonNetwork
 	{
 		if (!s.connected || room != null)
 			return false;
-		EngineHost.NextFrame(delegate
+		answer(delegate
 		{
 			Room found = s.rooms.Find(r => r.name == roomName);
 			if (found == null || !found.IsOpen || found.isFull)
@@ -125,7 +127,7 @@ public static class PhotonNetwork
 	{
 		if (!s.connected || room != null)
 			return false;
-		EngineHost.NextFrame(delegate
+		answer(delegate
 		{
 			Room found = s.rooms.Find(r => r.IsOpen && r.IsVisible && !r.isFull
 				&& (expectedMaxPlayers == 0 || r.maxPlayers == expectedMaxPlayers)
@@ -179,7 +181,7 @@ public static class PhotonNetwork
 			? Array.IndexOf(options.TargetActors, sender) >= 0
 			: options.Receivers == ReceiverGroup.All;
 		if (toMe)
-			EngineHost.NextFrame(delegate { deliver(eventCode, eventContent, sender); });
+			answer(delegate { deliver(eventCode, eventContent, sender); });
 		return true;
 	}
 
@@ -309,6 +311,20 @@ public static class PhotonNetwork
 			OnEventCall(code, content, sender);
 	}
 
+	// What the server answers comes with the next frame's dispatch.
+	static void answer(Action action)
+	{
+		s.answers.Add(action);
+	}
+
+	internal static void dispatch()
+	{
+		Action[] due = s.answers.ToArray();
+		s.answers.Clear();
+		foreach (Action a in due)
+			EngineHost.Guard(a);
+	}
+
 	// Ten times a second in a room, the views this client controls write their state for the others
 	// (with one client nobody reads it back).
 	internal static void serialize()
@@ -348,6 +364,7 @@ internal class PhotonHandler : UnityEngine.MonoBehaviour
 {
 	void Update()
 	{
+		PhotonNetwork.dispatch();
 		PhotonNetwork.serialize();
 	}
 }
