@@ -1,17 +1,5 @@
-using UnityEngine;
-using UnityEngine.UI;
-
 /// <summary>
-/// Строка итогового списка наград из ящика: название, картинка, кол-во.
+/// Строка итогового списка наград из ящика: название, картинка, кол-во (как одна награда крупно).
 /// </summary>
-public class UI_Vis_CrateRewardList : MonoBehaviour {
-	public Text txt_Name;
-	public Image img;
-	public Text txt_Num;
-
-	public void setup(Service_Editor_CrateItems_Item item){
-		txt_Name.text = item.displayName;
-		img.sprite = item.img;
-		txt_Num.text = "x" + item.num;
-	}
+public class UI_Vis_CrateRewardList : UI_Vis_CrateRewardOne {
 }
