@@ -43,6 +43,11 @@ public static class BattleScenes
 
 	static void Level(Vector3[] pointPositions, Vector3[] targets)
 	{
+		// ---- the ground (Default layer, top at y = 0): dropped barrels land on it, aim rays stop at it ----
+		BoxCollider ground = new GameObject("Ground").AddComponent<BoxCollider>();
+		ground.center = new Vector3(0f, -1f, 0f);
+		ground.size = new Vector3(400f, 2f, 400f);
+
 		// ---- camera rig: RCC_Camera follows the car, Pivot takes the car's camera offset ----
 		GameObject rig = new GameObject("RCCCamera");
 		RCC_Camera cam = rig.AddComponent<RCC_Camera>();

@@ -1,9 +1,9 @@
 // The battle windows: Lobby (ten player slots, the squad panel, the player's cars), ResultWin (outcome),
-// ResultExp (experience, new level), ResultGame (stats, rewards, teams, ad bonus), and the items the lobby
-// and the HUD instantiate (lobby player slots, lobby car, HUD player and point markers).
+// ResultExp (experience, new level), ResultGame (stats, rewards, teams, ad bonus), Dead (respawn with a chosen
+// car), and the items the lobby and the HUD instantiate (lobby player slots, lobby car, HUD player and point markers).
 // Clicks: "send Lobby clickReady", "send Lobby changeCar <slot>", "send Lobby clickReadySquad",
 // "send ResultExp click_Continue", "send ResultGame toAD", "send ResultGame toSwipeRight|toSwipeLeft",
-// "send ResultGame toContinue".
+// "send ResultGame toContinue", "send Dead/Cars/LobbyCar(Clone)#2 click" (the second car), "send Dead click_Continue".
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -179,6 +179,15 @@ public static partial class Prefabs
 		rg.go_imgResult_win = Panel(resultGame, "imgResult_win", false);
 		rg.go_imgResult_defeat = Panel(resultGame, "imgResult_defeat", false);
 		Label(Panel(resultGame, "btnContinue"), "Label", "ПРОДОЛЖИТЬ");
+
+		// ---- Dead: the player's car was destroyed; choose a car (UI_Vis_SelectCar), respawn after 10 s or Continue ----
+		UI_Vis_SelectCar sc = Script<UI_Vis_SelectCar>(Window("Dead", windows));
+		GameObject dead = sc.gameObject;
+		Label(dead, "Label", "ВЫ УНИЧТОЖЕНЫ");
+		sc.txt_timer = Label(dead, "timer", "");
+		sc.cars_scroll_itemParent = Wiring.Child(dead, "Cars").transform;
+		Label(Panel(dead, "btnContinue"), "Label", "ПРОДОЛЖИТЬ");
+		Wiring.Fill(sc);
 
 		List<GameObject> all = new List<GameObject> { slotPlayer, slotEnemy, lobbyCar, hudPlayer, hudPoint };
 		all.AddRange(windows);

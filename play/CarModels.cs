@@ -4,7 +4,7 @@
 // Prefab assets survive scene loads, so they are built once per engine lifetime (again after EngineHost.Reset).
 //
 // Car_n (tag Car, layer 8): BoxCollider, Rigidbody, PhotonView, RCC_CarControllerV3, RCC_PhotonNetwork,
-//   Car_Setup, Car_Health, Car_Sync, AI_Car, the ability components;
+//   Car_Setup, Car_Health, AI_Car, Car_Sync, the ability components;
 //   forHide/body (SkinnedMeshRenderer, the skin), FrontLeftWheel…/FrontLeftWheelCollider…, healthInfo/health/sprite,
 //   name (TextMeshPro), healParticle, Weapon_Place_1…n, and the ability's parts (tesla/tesla_1, beams/beam_1…5,
 //   barrelSpawnPoint, barrel, barrelBrake, healZone, healBurst, bumper).
@@ -128,8 +128,9 @@ public static partial class Prefabs
 		car.AddComponent<RCC_PhotonNetwork>();
 		Car_Setup setup = car.AddComponent<Car_Setup>();
 		Car_Health health = car.AddComponent<Car_Health>();
-		Car_Sync sync = car.AddComponent<Car_Sync>();
+		// AI_Car before Car_Sync: Car_Sync's Update, which holds the car kinematic in the lobby, has the last word.
 		car.AddComponent<AI_Car>().carType = carType;
+		Car_Sync sync = car.AddComponent<Car_Sync>();
 
 		GameObject forHide = Wiring.Child(car, "forHide");
 		SkinnedMeshRenderer body = Wiring.Child<SkinnedMeshRenderer>(forHide, "body");

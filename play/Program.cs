@@ -144,6 +144,14 @@ public static class Program
 		foreach (Image i in UnityEngine.Object.FindObjectsOfType<Image>())
 			if (i.gameObject.activeInHierarchy && i.sprite != null)
 				output.WriteLine(PathOf(i.transform) + ": [" + i.sprite.name + "]");
+		// In a battle: each car where it stands, with its health bar (the player's is the HUD's), and the damage numbers.
+		if (ModeController.instance != null && ModeController.instance.isBattle)
+			foreach (Car_Health h in UnityEngine.Object.FindObjectsOfType<Car_Health>())
+				output.WriteLine(string.Format(CultureInfo.InvariantCulture, "car {0} {1} (team {2}{3}): at ({4:0}, {5:0}), {6:0} km/h, health {7:0}/{8:0}, kills {9}, deaths {10}",
+					h.carSync.username, h.carSync.carSetup.carID, h.carSync.team, h.gameObject == ModeController.instance.myCar ? ", you" : "",
+					h.transform.position.x, h.transform.position.z, h.carController.speed, h.health_curr, h.health_max, h.carSync.kills, h.carSync.deads));
+		foreach (UI_DamageText d in UnityEngine.Object.FindObjectsOfType<UI_DamageText>())
+			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "damage {0} at ({1:0}, {2:0})", d.textMeshPro.text, d.transform.position.x, d.transform.position.z));
 	}
 
 	/// <summary>The object's path as show prints it; the n-th of siblings with the same name gets "#n" (n from 2).</summary>

@@ -1,6 +1,8 @@
 // Stand-in for the vehicle-physics asset RCC: its car controller. No wheel physics here: each frame the
 // car is moved along its forward from its inputs (gas up to maxspeed km/h, brake slows, steer turns),
-// and its Rigidbody's velocity is set to match. A human car reads the keys/axes of Input.
+// and its Rigidbody's velocity is set to match. Velocity that forces added to the Rigidbody since
+// (a ram's push, a blast) moves the car too and is lost to the tyres' grip. A human car reads the
+// keys/axes of Input.
 using UnityEngine;
 
 public class RCC_CarControllerV3 : MonoBehaviour
@@ -47,6 +49,10 @@ public class RCC_CarControllerV3 : MonoBehaviour
 	const float autoBrakeRate = 30f;
 	const float minTurnRadius = 5f;		// metres
 	const float maxYawRate = 120f;		// degrees per second
+	const float grip = 8f;				// m/s² that stop a pushed car
+
+	Vector3 pushed;		// velocity from forces, on the ground plane
+	Vector3 lastSet;	// the Rigidbody's velocity as this controller left it
 
 	public void StartEngine()
 	{
@@ -64,7 +70,13 @@ public class RCC_CarControllerV3 : MonoBehaviour
 		if (rb != null && rb.isKinematic)
 		{
 			speed = 0f;
+			pushed = lastSet = Vector3.zero;
 			return;
+		}
+		if (rb != null)
+		{
+			pushed += rb.velocity - lastSet;
+			pushed.y = 0f;
 		}
 
 		if (!canControl)
@@ -99,10 +111,11 @@ public class RCC_CarControllerV3 : MonoBehaviour
 		forward.y = 0f;
 		forward = forward.sqrMagnitude > 0f ? forward.normalized : Vector3.zero;
 		Vector3 velocity = forward * metresPerSecond;
-		if (metresPerSecond > 0f)
-			transform.position = transform.position + velocity * dt;
+		if (metresPerSecond > 0f || pushed != Vector3.zero)
+			transform.position = transform.position + (velocity + pushed) * dt;
+		pushed = Vector3.MoveTowards(pushed, Vector3.zero, grip * dt);
 		if (rb != null)
-			rb.velocity = velocity;
+			rb.velocity = lastSet = velocity + pushed;
 	}
 
 	bool isAIDriven()
