@@ -23,18 +23,6 @@ public class BattleTests : GameTest
 		Login("ann", "pw");
 	}
 
-	static void Click(string line)
-	{
-		Assert.Equal("", Command("send " + line));
-	}
-
-	static void Until(System.Func<bool> done, float seconds)
-	{
-		for (int i = 0; i < seconds * 30 && !done(); i++)
-			EngineHost.Frame();
-		Assert.True(done());
-	}
-
 	/// <summary>The player takes <paramref name="car"/> (added to slot 1 and chosen unless it is Car_1) into a battle;
 	/// returns when the car has been set up. park: every bot is held far off; guns: false silences every gun.</summary>
 	static void Battle(string car = "Car_1", bool park = true, bool guns = true)

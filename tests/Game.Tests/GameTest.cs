@@ -46,6 +46,20 @@ public abstract class GameTest : IDisposable
 		return output.ToString();
 	}
 
+	/// <summary>A button's click through the start; it must print nothing (no unknown object or method).</summary>
+	protected static void Click(string line)
+	{
+		Assert.Equal("", Command("send " + line));
+	}
+
+	/// <summary>Runs frames until done, at most that many seconds of game time, and asserts it came.</summary>
+	protected static void Until(Func<bool> done, float seconds)
+	{
+		for (int i = 0; i < seconds * 30 && !done(); i++)
+			EngineHost.Frame();
+		Assert.True(done());
+	}
+
 	/// <summary>Types the name and password into the login panel, clicks it, and runs frames until the garage
 	/// has opened the main menu (at most 5 s; a refused login shows its alert at once and opens nothing).</summary>
 	protected static void Login(string name, string password)

@@ -19,12 +19,6 @@ public class GarageTests : GameTest
 		Login("bob", "pw");
 	}
 
-	/// <summary>A button's click as typed; the object must be there.</summary>
-	static void Click(string line)
-	{
-		Assert.Equal("", Command("send " + line));
-	}
-
 	static bool Shown(string path)
 	{
 		return Program.Find(path) != null;

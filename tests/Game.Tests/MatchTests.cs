@@ -22,18 +22,6 @@ public class MatchTests : GameTest
 		Login("bob", "pw");
 	}
 
-	static void Click(string line)
-	{
-		Assert.Equal("", Command("send " + line));
-	}
-
-	static void Until(System.Func<bool> done, float seconds)
-	{
-		for (int i = 0; i < seconds * 30 && !done(); i++)
-			EngineHost.Frame();
-		Assert.True(done());
-	}
-
 	/// <summary>Play (main menu, or another screen's button) with a 15 s lobby and a battle of that length;
 	/// returns once the lobby is open.</summary>
 	static void Play(float battleSeconds, string button = "MainMenu click_Play")
