@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine's Camera: which camera is the main one, and the perspective maths that
-// turn screen points into rays and back (Screen.width/height, vertical fieldOfView). Nothing is drawn.
+// turn screen points into rays (Screen.width/height, vertical fieldOfView). Nothing is drawn.
 namespace UnityEngine
 {
 	public sealed class Camera : Behaviour
 	{
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public float aspect { get { return Screen.height == 0 ? 1f : Screen.width / (float)Screen.height; } }
 
 		// The first live enabled camera tagged "MainCamera", else the first live enabled camera.
@@ -32,16 +31,6 @@ namespace UnityEngine
 			var local = new Vector3((2f * pos.x / Screen.width - 1f) * tan * aspect, (2f * pos.y / Screen.height - 1f) * tan, 1f);
 			Transform t = transform;
 			return new Ray(t.position + t.rotation * (local * nearClipPlane), t.rotation * local);
-		}
-
-		// Pixels and, in z, the distance in front of the camera.
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			Vector3 p = transform.InverseTransformDirection(position - transform.position);
-			float tan = (float)System.Math.Tan(fieldOfView * System.Math.PI / 360.0);
-			if (p.z == 0f) return new Vector3(0f, 0f, 0f);
-			float x = p.x / (p.z * tan * aspect), y = p.y / (p.z * tan);
-			return new Vector3((x + 1f) / 2f * Screen.width, (y + 1f) / 2f * Screen.height, p.z);
 		}
 	}
 }

@@ -29,10 +29,9 @@ namespace UnityEngine
 		class Pending { public Object obj; public double at; }
 		static readonly List<Pending> destroys = new List<Pending>();
 
-		class Invocation { public MonoBehaviour target; public string method; public double at; public float rate; public long seq; }
+		class Invocation { public MonoBehaviour target; public string method; public double at; public long seq; }
 		static readonly List<Invocation> invokes = new List<Invocation>();
 		static long invokeSeq;
-		static readonly List<Action> nextFrame = new List<Action>();
 
 		// ---- the fixed host API ----
 
@@ -52,9 +51,6 @@ namespace UnityEngine
 			{
 				Time.Advance();
 				Input.BeginFrame();
-				Action[] early = nextFrame.ToArray();
-				nextFrame.Clear();
-				foreach (Action a in early) Guard(a);
 				MonoBehaviour[] snap = behaviours.ToArray();
 				foreach (MonoBehaviour b in snap)
 					if (!b.destroyed && b.isOn && !b.started) { b.started = true; Call(b, "Start"); }
@@ -99,7 +95,7 @@ namespace UnityEngine
 			activeScene = new Scene("", -1);
 			pendingScene = null;
 			inFrame = loading = false;
-			destroys.Clear(); invokes.Clear(); nextFrame.Clear();
+			destroys.Clear(); invokes.Clear();
 			SceneManager.ClearEvents();
 			Physics.Reset();
 			Time.Reset();
@@ -123,9 +119,6 @@ namespace UnityEngine
 				if (!b.destroyed && b.gameObject.activeInHierarchy && !b.gameObject.inAsset)
 					Call(b, message, args ?? new object[0]);
 		}
-
-		// Not Unity's: runs the action at the start of the next frame, before Start and Update.
-		public static void NextFrame(Action action) { nextFrame.Add(action); }
 
 		// ---- objects and messages ----
 
@@ -237,19 +230,14 @@ namespace UnityEngine
 
 		// ---- Invoke ----
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float delay, float rate)
+		internal static void AddInvoke(MonoBehaviour target, string method, float delay)
 		{
-			invokes.Add(new Invocation { target = target, method = method, at = Time.now + Math.Max(0f, delay), rate = rate, seq = ++invokeSeq });
+			invokes.Add(new Invocation { target = target, method = method, at = Time.now + Math.Max(0f, delay), seq = ++invokeSeq });
 		}
 
 		internal static void CancelInvoke(Object target, string method)
 		{
 			invokes.RemoveAll(i => ReferenceEquals(i.target, target) && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invokes.Exists(i => ReferenceEquals(i.target, target) && (method == null || i.method == method));
 		}
 
 		static void RunInvokes()
@@ -259,8 +247,8 @@ namespace UnityEngine
 			foreach (Invocation i in due)
 			{
 				if (!invokes.Contains(i)) continue;
-				if (i.rate > 0f) i.at += i.rate; else invokes.Remove(i);
-				if (i.target.destroyed) { invokes.Remove(i); continue; }
+				invokes.Remove(i);
+				if (i.target.destroyed) continue;
 				if (!Call(i.target, i.method))
 					Debug.LogError("Trying to Invoke method: " + i.target.GetType().Name + "." + i.method + " couldn't be called.");
 			}
@@ -386,7 +374,7 @@ namespace UnityEngine
 	// Game time moves only with frames: deltaTime is a fixed 1/30 s (times timeScale).
 	public static class Time
 	{
-		internal static double now, unscaled;
+		internal static double now;
 		static int frames;
 
 		public static float timeScale { get; set; } = 1f;
@@ -394,19 +382,16 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float time { get { return (float)now; } }
 		public static int frameCount { get { return frames; } }
-		// Unscaled game time (not the wall clock).
-		public static float realtimeSinceStartup { get { return (float)unscaled; } }
 
 		internal static void Advance()
 		{
 			frames++;
 			now += timeScale / 30.0;
-			unscaled += 1 / 30.0;
 		}
 
 		internal static void Reset()
 		{
-			now = unscaled = 0;
+			now = 0;
 			frames = 0;
 			timeScale = 1f;
 			fixedDeltaTime = 0.02f;

@@ -60,7 +60,6 @@ namespace UnityEngine
 		}
 
 		public void SetFloat(int nameID, float value) { floats[nameID] = value; }
-		public void SetFloat(string name, float value) { floats[Shader.PropertyToID(name)] = value; }
 	}
 
 	public class Texture : Object
@@ -118,24 +117,6 @@ namespace UnityEngine
 		}
 
 		public int[] GetTriangles(int submesh) { return (int[])m_Triangles[submesh].Clone(); }
-
-		public void SetTriangles(int[] triangles, int submesh)
-		{
-			if (submesh >= m_Triangles.Count) subMeshCount = submesh + 1;
-			m_Triangles[submesh] = Copy(triangles);
-		}
-
-		public void Clear()
-		{
-			m_Vertices = new Vector3[0];
-			m_Normals = new Vector3[0];
-			m_Uv = new Vector2[0];
-			m_Triangles = new List<int[]> { new int[0] };
-		}
-
-		// Nothing is drawn or lit, so bounds and normals are not worked out.
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 
 		static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
 	}
@@ -197,7 +178,6 @@ namespace UnityEngine
 
 	public sealed class SpriteRenderer : Renderer
 	{
-		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
 	}
 
@@ -211,7 +191,6 @@ namespace UnityEngine
 		public MainModule main { get { return new MainModule(this); } }
 
 		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 
 		// A view onto its system, as in Unity: a copy still writes through.
 		public struct MainModule

@@ -21,7 +21,6 @@ namespace UnityEngine.SceneManagement
 
 		public string name { get { return sceneName ?? ""; } }
 		public int buildIndex { get { return sceneName == null ? -1 : index; } }
-		public bool IsValid() { return !string.IsNullOrEmpty(sceneName); }
 	}
 
 	public static class SceneManager
@@ -32,7 +31,6 @@ namespace UnityEngine.SceneManagement
 
 		// During a frame the load happens at its end; outside a frame at once. An unknown name logs one error.
 		public static void LoadScene(string sceneName) { EngineHost.LoadScene(sceneName, LoadSceneMode.Single); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineHost.LoadScene(sceneName, mode); }
 		public static void LoadScene(int sceneBuildIndex) { EngineHost.LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
 
 		internal static void RaiseLoaded(Scene scene, LoadSceneMode mode)
