@@ -47,7 +47,7 @@ public static class PhotonNetwork
 		get { return room != null && room.masterClientId == player.ID; }
 	}
 
-	// This client's state lives as long as its hidden, kept handler object: the engine's Reset (tests)
+	// This client's state lives as long as its kept handler object: the engine's Reset (tests)
 	// destroys it, and the next use starts a client that never connected.
 	class State
 	{
@@ -223,15 +223,12 @@ public static class PhotonNetwork
 		bool found = false;
 		foreach (UnityEngine.MonoBehaviour mb in view.GetComponents<UnityEngine.MonoBehaviour>())
 		{
-			for (Type t = mb.GetType(); t != typeof(UnityEngine.MonoBehaviour); t = t.BaseType)
+			foreach (MethodInfo m in EngineHost.Methods(mb.GetType(), methodName))
 			{
-				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (m.IsDefined(typeof(PunRPC), false) && fits(m.GetParameters(), args))
 				{
-					if (m.Name == methodName && m.IsDefined(typeof(PunRPC), false) && fits(m.GetParameters(), args))
-					{
-						found = true;
-						invoke(m, mb, args);
-					}
+					found = true;
+					invoke(m, mb, args);
 				}
 			}
 		}
@@ -336,7 +333,7 @@ public static class PhotonNetwork
 		{
 			if (!view.isMine)
 				continue;
-			PhotonStream stream = new PhotonStream(true);
+			PhotonStream stream = new PhotonStream();
 			PhotonMessageInfo info = new PhotonMessageInfo(player, Time.time, view);
 			foreach (UnityEngine.MonoBehaviour mb in view.GetComponents<UnityEngine.MonoBehaviour>())
 				if (mb.enabled)
@@ -359,7 +356,7 @@ public static class PhotonNetwork
 	}
 }
 
-// The hidden, kept object that holds the client's state and runs its per-frame work.
+// The kept object that holds the client's state and runs its per-frame work.
 internal class PhotonHandler : UnityEngine.MonoBehaviour
 {
 	void Update()

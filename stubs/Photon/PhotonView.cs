@@ -51,23 +51,18 @@ public struct PhotonMessageInfo
 	}
 }
 
-// The values a view's owner writes for the others, in order.
+// The values a view's owner writes for the others, in order; with one client a stream is only written.
 public class PhotonStream
 {
-	readonly bool write;
 	readonly List<object> data = new List<object>();
 
-	internal PhotonStream(bool write)
-	{
-		this.write = write;
-	}
+	internal PhotonStream() { }
 
-	public bool isWriting { get { return write; } }
+	public bool isWriting { get { return true; } }
 
 	public void SendNext(object obj)
 	{
-		if (write)
-			data.Add(obj);
+		data.Add(obj);
 	}
 
 	public object[] ToArray()

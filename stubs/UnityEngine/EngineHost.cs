@@ -23,7 +23,6 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
 		internal static Scene activeScene = new Scene("", -1);
 		static string pendingScene;
-		static LoadSceneMode pendingMode;
 		static bool inFrame, loading;
 
 		class Pending { public Object obj; public double at; }
@@ -67,7 +66,7 @@ namespace UnityEngine
 			{
 				string s = pendingScene;
 				pendingScene = null;
-				LoadNow(s, pendingMode);
+				LoadNow(s);
 			}
 			objects.RemoveAll(o => o.destroyed);
 			behaviours.RemoveAll(b => b.destroyed);
@@ -256,49 +255,46 @@ namespace UnityEngine
 
 		// ---- scenes ----
 
-		internal static void LoadScene(string name, LoadSceneMode mode)
+		internal static void LoadScene(string name)
 		{
-			if (inFrame || loading) { pendingScene = name; pendingMode = mode; }
-			else LoadNow(name, mode);
+			if (inFrame || loading) pendingScene = name;
+			else LoadNow(name);
 		}
 
-		internal static void LoadScene(int index, LoadSceneMode mode)
+		internal static void LoadScene(int index)
 		{
-			if (index >= 0 && index < scenes.Count) LoadScene(scenes[index].Key, mode);
+			if (index >= 0 && index < scenes.Count) LoadScene(scenes[index].Key);
 			else Debug.LogError("Scene with build index " + index + " couldn't be loaded: it is not registered.");
 		}
 
-		// Single: destroys the roots not kept with DontDestroyOnLoad; runs the builder; the scene becomes
-		// the active one; then sceneLoaded and OnLevelWasLoaded.
-		static void LoadNow(string name, LoadSceneMode mode)
+		// Destroys the roots not kept with DontDestroyOnLoad; runs the builder; the scene becomes the
+		// active one; then sceneLoaded, OnLevelWasLoaded and the destroys that came due.
+		static void LoadNow(string name)
 		{
 			int index = scenes.FindIndex(s => s.Key == name);
 			if (index < 0) { Debug.LogError("Scene '" + name + "' couldn't be loaded: it is not registered."); return; }
 			loading = true;
 			try
 			{
-				if (mode == LoadSceneMode.Single)
-				{
-					foreach (GameObject go in objects.ToArray())
-						if (!go.destroyed && go.transform.parentT == null && !go.kept && !go.assetRoot) DestroyNow(go);
-					activeScene = new Scene(name, index);
-				}
+				foreach (GameObject go in objects.ToArray())
+					if (!go.destroyed && go.transform.parentT == null && !go.kept && !go.assetRoot) DestroyNow(go);
+				activeScene = new Scene(name, index);
 				Guard(scenes[index].Value);
-				SceneManager.RaiseLoaded(new Scene(name, index), mode);
+				SceneManager.RaiseLoaded(activeScene);
 				Broadcast("OnLevelWasLoaded", index);
-				destroys.RemoveAll(d => d.obj.destroyed);
-				foreach (Pending d in destroys.FindAll(d => d.at <= Time.now)) { destroys.Remove(d); DestroyNow(d.obj); }
+				RunDestroys();
 			}
 			finally { loading = false; }
 		}
 
 		// ---- calling by name ----
 
-		static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo[]> methodCache = new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
 
-		static MethodInfo[] Methods(Type type, string name)
+		// The instance methods of that name (private and inherited too, an override once), cached.
+		internal static MethodInfo[] Methods(Type type, string name)
 		{
-			var key = new KeyValuePair<Type, string>(type, name);
+			var key = (type, name);
 			MethodInfo[] ms;
 			if (methodCache.TryGetValue(key, out ms)) return ms;
 			var list = new List<MethodInfo>();
@@ -371,30 +367,27 @@ namespace UnityEngine
 		}
 	}
 
-	// Game time moves only with frames: deltaTime is a fixed 1/30 s (times timeScale).
+	// Game time moves only with frames: deltaTime is a fixed 1/30 s; a physics step is Unity's 0.02 s.
 	public static class Time
 	{
 		internal static double now;
 		static int frames;
 
-		public static float timeScale { get; set; } = 1f;
-		public static float deltaTime { get { return EngineHost.FrameTime * timeScale; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float deltaTime { get { return EngineHost.FrameTime; } }
+		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float time { get { return (float)now; } }
 		public static int frameCount { get { return frames; } }
 
 		internal static void Advance()
 		{
 			frames++;
-			now += timeScale / 30.0;
+			now += 1 / 30.0;
 		}
 
 		internal static void Reset()
 		{
 			now = 0;
 			frames = 0;
-			timeScale = 1f;
-			fixedDeltaTime = 0.02f;
 		}
 	}
 }

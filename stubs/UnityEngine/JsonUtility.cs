@@ -77,7 +77,8 @@ namespace UnityEngine
 			return t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && t.Namespace == "UnityEngine");
 		}
 
-		static object New(Type t)
+		// A blank value of the type (also for Instantiate's copies of [Serializable] values).
+		internal static object New(Type t)
 		{
 			if (t == typeof(string)) return "";
 			if (t.IsValueType) return Activator.CreateInstance(t);

@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -177,9 +176,7 @@ namespace UnityEngine
 			if (depth < 8 && t.Assembly == typeof(Object).Assembly && t.IsDefined(typeof(SerializableAttribute), false))
 			{
 				if (map.TryGetValue(v, out m)) return m;
-				object copy;
-				try { copy = Activator.CreateInstance(t, true); }
-				catch (MissingMethodException) { copy = RuntimeHelpers.GetUninitializedObject(t); }
+				object copy = JsonUtility.New(t);
 				map[v] = copy;
 				CopyFields(v, copy, map, depth + 1);
 				return copy;

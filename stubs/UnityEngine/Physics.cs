@@ -165,7 +165,7 @@ namespace UnityEngine
 			if (d.sqrMagnitude == 0f) return false;
 			float best = maxDistance;
 			bool found = false;
-			foreach (Collider col in EngineHost.colliders.ToArray())
+			foreach (Collider col in EngineHost.colliders)
 			{
 				Solid s;
 				if (col.isTrigger || !col.Live || (layerMask & (1 << col.gameObject.layer)) == 0 || !col.Shape(out s)) continue;
@@ -183,7 +183,7 @@ namespace UnityEngine
 		{
 			var ball = new Solid { c = position, r = radius };
 			var res = new List<Collider>();
-			foreach (Collider col in EngineHost.colliders.ToArray())
+			foreach (Collider col in EngineHost.colliders)
 			{
 				Solid s;
 				if (col.Live && (layerMask & (1 << col.gameObject.layer)) != 0 && col.Shape(out s) && Touch(ball, s)) res.Add(col);

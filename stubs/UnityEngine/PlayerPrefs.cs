@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's PlayerPrefs: ints, floats and strings kept in the JSON file that the
 // environment variable PLAYERPREFS_FILE names (default playerprefs.json in the working folder), written
-// on every change and on Save, read on first use and again by EngineHost.Reset.
+// on every change (so Save finds nothing left to write), read on first use and again by EngineHost.Reset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,6 +20,7 @@ namespace UnityEngine
 
 		static Store store;
 		static string path;
+		static readonly JsonSerializerOptions options = new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
 		static Store Data
 		{
@@ -40,11 +41,10 @@ namespace UnityEngine
 			catch (Exception e) { Debug.LogWarning("PlayerPrefs: " + path + " could not be read (" + e.Message + "), starting empty."); }
 		}
 
-		public static void Save()
-		{
-			var options = new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-			File.WriteAllText(path, JsonSerializer.Serialize(Data, options));
-		}
+		// Every Set has already written the file.
+		public static void Save() { }
+
+		static void Write() { File.WriteAllText(path, JsonSerializer.Serialize(Data, options)); }
 
 		static void Drop(string key)
 		{
@@ -53,9 +53,9 @@ namespace UnityEngine
 			Data.strings.Remove(key);
 		}
 
-		public static void SetInt(string key, int value) { Drop(key); Data.ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Drop(key); Data.floats[key] = value; Save(); }
-		public static void SetString(string key, string value) { Drop(key); Data.strings[key] = value ?? ""; Save(); }
+		public static void SetInt(string key, int value) { Drop(key); Data.ints[key] = value; Write(); }
+		public static void SetFloat(string key, float value) { Drop(key); Data.floats[key] = value; Write(); }
+		public static void SetString(string key, string value) { Drop(key); Data.strings[key] = value ?? ""; Write(); }
 
 		public static int GetInt(string key, int defaultValue = 0) { int v; return Data.ints.TryGetValue(key, out v) ? v : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0f) { float v; return Data.floats.TryGetValue(key, out v) ? v : defaultValue; }

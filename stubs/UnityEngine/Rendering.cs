@@ -62,17 +62,9 @@ namespace UnityEngine
 		public void SetFloat(int nameID, float value) { floats[nameID] = value; }
 	}
 
-	public class Texture : Object
-	{
-		public int width { get; protected set; }
-		public int height { get; protected set; }
-	}
+	public class Texture : Object { }
 
-	public sealed class Texture2D : Texture
-	{
-		public Texture2D() : this(1, 1) { }
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
+	public sealed class Texture2D : Texture { }
 
 	public sealed class Sprite : Object
 	{
@@ -163,12 +155,10 @@ namespace UnityEngine
 			set { SetFirst(value); ownMaterial = true; }
 		}
 
-		// A new array each time, so a clone made by Instantiate never shares the change.
 		void SetFirst(Material m)
 		{
-			Material[] a = m_Materials.Length > 0 ? (Material[])m_Materials.Clone() : new Material[1];
-			a[0] = m;
-			m_Materials = a;
+			if (m_Materials.Length == 0) m_Materials = new Material[1];
+			m_Materials[0] = m;
 		}
 	}
 

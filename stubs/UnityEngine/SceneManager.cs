@@ -9,7 +9,7 @@ namespace UnityEngine.SceneManagement
 {
 	using UnityEngine.Events;
 
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
+	public enum LoadSceneMode { Single = 0 }
 
 	// The build index is the order in which the scene was registered.
 	public struct Scene
@@ -30,14 +30,15 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetActiveScene() { return EngineHost.activeScene; }
 
 		// During a frame the load happens at its end; outside a frame at once. An unknown name logs one error.
-		public static void LoadScene(string sceneName) { EngineHost.LoadScene(sceneName, LoadSceneMode.Single); }
-		public static void LoadScene(int sceneBuildIndex) { EngineHost.LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
+		public static void LoadScene(string sceneName) { EngineHost.LoadScene(sceneName); }
+		public static void LoadScene(int sceneBuildIndex) { EngineHost.LoadScene(sceneBuildIndex); }
 
-		internal static void RaiseLoaded(Scene scene, LoadSceneMode mode)
+		// Every load replaces the scene (Single): the game loads no scene additively.
+		internal static void RaiseLoaded(Scene scene)
 		{
 			if (sceneLoaded == null) return;
 			foreach (System.Delegate h in sceneLoaded.GetInvocationList())
-				EngineHost.Guard(h, scene, mode);
+				EngineHost.Guard(h, scene, LoadSceneMode.Single);
 		}
 
 		internal static void ClearEvents() { sceneLoaded = null; }
