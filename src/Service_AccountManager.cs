@@ -151,15 +151,10 @@ public class Service_AccountManager : MonoBehaviour
         pd.GC = account.GC;
         pd.SC = account.SC;
         pd.CC = account.CC;
-        pd.stat = new int[Mathf.Max(8, account.stat.Length)];
-        account.stat.CopyTo(pd.stat, 0);
+        pd.stat = (int[])account.stat.Clone();
 
         pd.inventory = new List<string>(account.inventory);
         pd.inventory_time = new List<int>(account.inventory_time);
-        while (pd.inventory_time.Count < pd.inventory.Count)
-        {
-            pd.inventory_time.Add(0);
-        }
         pd.slots = (string[])account.slots.Clone();
         pd.slot_current = account.slot_current;
 
@@ -299,7 +294,7 @@ public class Service_AccountManager : MonoBehaviour
     //=================================== СОХРАНЕНИЕ
 
     /// <summary>
-    /// Сохраняет отмеченные части данных игрока: инвентарь, машины, орудия, слоты, текущий слот,
+    /// Сохраняет деньги и отмеченные части данных игрока: инвентарь, машины, орудия, слоты, текущий слот,
     /// ящики, статистика (и имя), скины, аватарки, квесты.
     /// </summary>
     public void savePlayerData(bool isInventory = false, bool isCars = false, bool isWeapons = false, bool isSlots = false, bool isSlotCurrent = false,
@@ -310,6 +305,8 @@ public class Service_AccountManager : MonoBehaviour
             return;
         }
         Service_PlayerData pd = Service_PlayerData.instance;
+        account.SC = pd.SC;
+        account.GC = pd.GC;
 
         if (isInventory)
         {
@@ -461,8 +458,8 @@ public class Service_AccountManager : MonoBehaviour
         forAdd_SC = 0;
         forAdd_GC = 0;
 
-        saveMoney();
         savePlayerData(true, false, false, false, false, false, true, false, false, true);
+        updateHeader();
     }
 
     //=================================== ДЕНЬГИ
@@ -519,12 +516,7 @@ public class Service_AccountManager : MonoBehaviour
 
     void saveMoney()
     {
-        if (account != null)
-        {
-            account.SC = Service_PlayerData.instance.SC;
-            account.GC = Service_PlayerData.instance.GC;
-            write();
-        }
+        savePlayerData();
         updateHeader();
     }
 

@@ -10,21 +10,12 @@ public class crateController : MonoBehaviour
     public GameObject openedState;
     public GameObject rewardEffect;
 
-    public Service_Editor_Crates.Service_Editor_Crates_Item crateItem;
-    public bool isOpened;
-    public int rewardsOut;
-    public bool isEmpty;
-
     /// <summary>
     /// ящик из каталога: его текстура на модели, крышка закрыта
     /// </summary>
     public void setup(Service_Editor_Crates.Service_Editor_Crates_Item item)
     {
-        crateItem = item;
         crateRenderer.material.mainTexture = item.skin;
-        isOpened = false;
-        isEmpty = false;
-        rewardsOut = 0;
         closedState.SetActive(true);
         openedState.SetActive(false);
         rewardEffect.SetActive(false);
@@ -32,7 +23,6 @@ public class crateController : MonoBehaviour
 
     public void Open()
     {
-        isOpened = true;
         closedState.SetActive(false);
         openedState.SetActive(true);
     }
@@ -42,12 +32,10 @@ public class crateController : MonoBehaviour
     /// </summary>
     public void GetReward(bool isLast = false)
     {
-        rewardsOut++;
         rewardEffect.SetActive(false);
         rewardEffect.SetActive(true);
         if (isLast)
         {
-            isEmpty = true;
             openedState.SetActive(false);
         }
     }

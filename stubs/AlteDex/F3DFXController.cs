@@ -16,7 +16,6 @@ namespace AlteDex
 		public float rateFire = 1f;	// shots per second
 		public Car_Sync car;		// the owner
 		public float range = 100f;
-		public int socket;			// shots since the last resetSockets
 
 		float timer;
 
@@ -38,9 +37,9 @@ namespace AlteDex
 			isFiring = false;
 		}
 
+		// After a respawn the next shot goes at once.
 		public void resetSockets()
 		{
-			socket = 0;
 			timer = 0f;
 		}
 
@@ -59,7 +58,6 @@ namespace AlteDex
 
 		void shoot()
 		{
-			socket++;
 			F3DTurret turret = GetComponent<F3DTurret>();
 			Transform muzzle = turret != null && turret.Mount != null ? turret.Mount.transform : transform;
 			Transform ownRoot = car != null ? car.transform.root : transform.root;

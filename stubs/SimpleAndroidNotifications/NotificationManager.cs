@@ -43,13 +43,8 @@ namespace Assets.SimpleAndroidNotifications
 				Delay = delay,
 				Title = title,
 				Message = message,
-				Ticker = title,
-				Sound = true,
-				Vibrate = true,
-				Light = true,
 				SmallIcon = smallIcon,
-				SmallIconColor = smallIconColor,
-				LargeIcon = "app_icon"
+				SmallIconColor = smallIconColor
 			};
 			Scheduled.Add(p);
 			return p.Id;

@@ -1,10 +1,10 @@
-// Stand-in for the TextMesh Pro text components: they hold their text (colour and the rest come
-// from the UI graphic base). Nothing is drawn.
+// Stand-in for the TextMesh Pro text component: it holds its text (colour and the rest come from the
+// UI graphic base). Nothing is drawn.
 using UnityEngine;
 
 namespace TMPro
 {
-	public class TMP_Text : UnityEngine.UI.MaskableGraphic
+	public class TextMeshPro : UnityEngine.UI.MaskableGraphic
 	{
 		[SerializeField] string m_text = "";
 
@@ -13,9 +13,5 @@ namespace TMPro
 			get { return m_text; }
 			set { m_text = value; }
 		}
-	}
-
-	public class TextMeshPro : TMP_Text
-	{
 	}
 }
