@@ -84,18 +84,15 @@ public static class BattleScenes
 		GameObject abilityIcon = Prefabs.Panel(gameUI, "AbilityIcon");
 		Image abilityImage = Wiring.Child<Image>(abilityIcon, "Image");
 		GameObject abilityText = Prefabs.Panel(gameUI, "abilityText");
-		GameObject killGO = Prefabs.Panel(gameUI, "Kill", false);
-		Prefabs.Label(killGO, "Label", "УНИЧТОЖЕН");
+		GameObject killGO = Prefabs.Captioned(gameUI, "Kill", "УНИЧТОЖЕН", false);
 		Text killText = Prefabs.Label(killGO, "killText", "");
 		Text bangBarrel = Prefabs.Label(gameUI, "bangBarrel", "");
 
 		UI_Crosshair crosshair = Wiring.Child<UI_Crosshair>(canvas, "Crosshair");
 		crosshair.hitGO = Prefabs.Panel(crosshair.gameObject, "hit", false);
 		crosshair.killGO = Prefabs.Panel(crosshair.gameObject, "kill", false);
-		GameObject pauseGO = Prefabs.Panel(canvas, "Pause", false);
-		Prefabs.Label(pauseGO, "Label", "ПАУЗА");
-		GameObject disconnectGO = Prefabs.Panel(canvas, "Disconnect", false);
-		Prefabs.Label(disconnectGO, "Label", "Нет соединения");
+		GameObject pauseGO = Prefabs.Captioned(canvas, "Pause", "ПАУЗА", false);
+		GameObject disconnectGO = Prefabs.Captioned(canvas, "Disconnect", "Нет соединения", false);
 
 		new GameObject("FireTouchMove").AddComponent<FireTouchMove>();
 		GameObject healthbars = new GameObject("HealthbarRoot");

@@ -22,8 +22,7 @@ public static partial class Prefabs
 		p.player_level = Label(p.player_Setuped, "player_level", "");
 		p.car_name = Label(p.player_Setuped, "car_name", "");
 		p.player_img = Wiring.Child<Image>(p.player_Setuped, "player_img");
-		p.player_ready = Panel(go, "player_ready", false);
-		Label(p.player_ready, "Label", "готов");
+		p.player_ready = Captioned(go, "player_ready", "готов", false);
 		p.player_NoCar = Panel(go, "player_NoCar", false);
 		p.playerID = string.Empty;
 		return p;
@@ -37,40 +36,22 @@ public static partial class Prefabs
 		return slots;
 	}
 
-	// Prefab assets survive scene loads: built once per engine lifetime (again after EngineHost.Reset).
-	static GameObject[] battleModels;
-
 	static partial void Battle(Service_DataPrefabs data, List<GameObject> windows)
 	{
-		if (battleModels == null || battleModels[0] == null)
-			battleModels = BuildBattle();
-		data.lobbySlotPlayer = battleModels[0];
-		data.lobbySlotPlayerEnemy = battleModels[1];
-		data.lobbySlotCar = battleModels[2];
-		data.hudPlayer = battleModels[3];
-		data.hudPoint = battleModels[4];
-		for (int i = 5; i < battleModels.Length; i++)
-			windows.Add(battleModels[i]);
-	}
-
-	static GameObject[] BuildBattle()
-	{
-		List<GameObject> windows = new List<GameObject>();
 		// ---- items ----
-		GameObject slotPlayer = LobbySlot(EngineHost.Prefab("LobbySlotPlayer"), true, false).gameObject;
-		GameObject slotEnemy = LobbySlot(EngineHost.Prefab("LobbySlotPlayerEnemy"), false, false).gameObject;
+		data.lobbySlotPlayer = LobbySlot(EngineHost.Prefab("LobbySlotPlayer"), true, false).gameObject;
+		data.lobbySlotPlayerEnemy = LobbySlot(EngineHost.Prefab("LobbySlotPlayerEnemy"), false, false).gameObject;
 
-		GameObject lobbyCar = EngineHost.Prefab("LobbyCar");
+		GameObject lobbyCar = data.lobbySlotCar = EngineHost.Prefab("LobbyCar");
 		UI_Vis_Lobby_Car lc = lobbyCar.AddComponent<UI_Vis_Lobby_Car>();
 		lc.car_name = Label(lobbyCar, "car_name", "");
 		lc.car_level = Label(lobbyCar, "car_level", "");
 		lc.car_img = Wiring.Child<Image>(lobbyCar, "car_img");
-		lc.car_select = Panel(lobbyCar, "car_select", false);
-		Label(lc.car_select, "Label", "выбрана");
+		lc.car_select = Captioned(lobbyCar, "car_select", "выбрана", false);
 
-		GameObject hudPlayer = EngineHost.Prefab("HudPlayer");
-		hudPlayer.AddComponent<UI_HUD_Player>().playerName = Label(hudPlayer, "playerName", "");
-		GameObject hudPoint = HudPoint(EngineHost.Prefab("HudPoint"));
+		data.hudPlayer = EngineHost.Prefab("HudPlayer");
+		data.hudPlayer.AddComponent<UI_HUD_Player>().playerName = Label(data.hudPlayer, "playerName", "");
+		data.hudPoint = HudPoint(EngineHost.Prefab("HudPoint"));
 
 		// ---- Lobby ----
 		UI_Vis_Lobby l = Script<UI_Vis_Lobby>(Window("Lobby", windows));
@@ -86,21 +67,16 @@ public static partial class Prefabs
 		l.allSlots = new UI_Vis_Lobby_Player[10];
 		our.CopyTo(l.allSlots, 0);
 		enemies.CopyTo(l.allSlots, 5);
-		l.btnReady = Panel(normal, "btnReady");
-		Label(l.btnReady, "Label", "ГОТОВ");
-		l.btnUnReady = Panel(normal, "btnUnReady", false);
-		Label(l.btnUnReady, "Label", "НЕ ГОТОВ");
+		l.btnReady = Captioned(normal, "btnReady", "ГОТОВ");
+		l.btnUnReady = Captioned(normal, "btnUnReady", "НЕ ГОТОВ", false);
 
 		GameObject squad = Panel(lobby, "mode_Squad", false);
 		l.mode_Squad = squad;
 		l.squad_txt_Timer = Label(squad, "squad_txt_Timer", "");
 		l.squad_allSlots = LobbySlots(Panel(squad, "Squad"), 5, true, true);
-		l.squad_btn_Begin = Panel(squad, "squad_btn_Begin", false);
-		Label(l.squad_btn_Begin, "Label", "НАЧАТЬ");
-		l.squad_btn_Leave = Panel(squad, "squad_btn_Leave", false);
-		Label(l.squad_btn_Leave, "Label", "ПОКИНУТЬ");
-		l.squad_txt_Desc = Panel(squad, "squad_txt_Desc", false);
-		Label(l.squad_txt_Desc, "Label", "Ожидание начала боя лидером отряда");
+		l.squad_btn_Begin = Captioned(squad, "squad_btn_Begin", "НАЧАТЬ", false);
+		l.squad_btn_Leave = Captioned(squad, "squad_btn_Leave", "ПОКИНУТЬ", false);
+		l.squad_txt_Desc = Captioned(squad, "squad_txt_Desc", "Ожидание начала боя лидером отряда", false);
 
 		l.cars_scroll_itemParent = Wiring.Child(lobby, "Cars").transform;
 		l.players_scroll_itemParent = our[0].transform.parent;
@@ -115,8 +91,7 @@ public static partial class Prefabs
 		string[] outcomeNames = { "Defeat", "Victory", "Draw" };
 		for (int i = 0; i < 3; i++)
 		{
-			rw.states[i] = Panel(resultWin, outcomeNames[i], false);
-			Label(rw.states[i], "Label", outcomes[i]);
+			rw.states[i] = Captioned(resultWin, outcomeNames[i], outcomes[i], false);
 		}
 
 		// ---- ResultExp ----
@@ -125,32 +100,25 @@ public static partial class Prefabs
 		re.txt_level = Label(resultExp, "txt_level", "");
 		re.txt_Exp = Label(resultExp, "txt_Exp", "");
 		re.img_progress = Wiring.Child<Image>(resultExp, "img_progress");
-		GameObject newLevel = Panel(resultExp, "NewLevel", false);
-		Label(newLevel, "Label", "НОВЫЙ УРОВЕНЬ!");
+		GameObject newLevel = Captioned(resultExp, "NewLevel", "НОВЫЙ УРОВЕНЬ!", false);
 		re.txt_SC = Label(newLevel, "txt_SC", "");
 		re.txt_GC = Label(newLevel, "txt_GC", "");
 		re.anims_1 = new[] { re.txt_level.gameObject.AddComponent<EMSimpleMotion>() };
 		re.animNames_1 = new[] { "Level" };
 		re.anims_2 = new[] { newLevel.AddComponent<EMOpenCloseMotion>() };
 		re.animNames_2 = new[] { "Open" };
-		Label(Panel(resultExp, "btnContinue"), "Label", "ПРОДОЛЖИТЬ");
+		Captioned(resultExp, "btnContinue", "ПРОДОЛЖИТЬ");
 
 		// ---- ResultGame ----
 		UI_Vis_ResultGame rg = Script<UI_Vis_ResultGame>(Window("ResultGame", windows));
 		GameObject resultGame = rg.gameObject;
-		rg.go_win = Panel(resultGame, "Win", false);
-		Label(rg.go_win, "Label", "ПОБЕДА");
-		rg.go_defeat = Panel(resultGame, "Defeat", false);
-		Label(rg.go_defeat, "Label", "ПОРАЖЕНИЕ");
-		rg.go_standoff = Panel(resultGame, "Standoff", false);
-		Label(rg.go_standoff, "Label", "НИЧЬЯ");
+		rg.go_win = Captioned(resultGame, "Win", "ПОБЕДА", false);
+		rg.go_defeat = Captioned(resultGame, "Defeat", "ПОРАЖЕНИЕ", false);
+		rg.go_standoff = Captioned(resultGame, "Standoff", "НИЧЬЯ", false);
 		rg.go_main = Panel(resultGame, "Main", false);
-		rg.go_main_win = Panel(rg.go_main, "Win", false);
-		Label(rg.go_main_win, "Label", "ПОБЕДА");
-		rg.go_main_defeat = Panel(rg.go_main, "Defeat", false);
-		Label(rg.go_main_defeat, "Label", "ПОРАЖЕНИЕ");
-		rg.go_main_standoff = Panel(rg.go_main, "Standoff", false);
-		Label(rg.go_main_standoff, "Label", "НИЧЬЯ");
+		rg.go_main_win = Captioned(rg.go_main, "Win", "ПОБЕДА", false);
+		rg.go_main_defeat = Captioned(rg.go_main, "Defeat", "ПОРАЖЕНИЕ", false);
+		rg.go_main_standoff = Captioned(rg.go_main, "Standoff", "НИЧЬЯ", false);
 
 		GameObject player = Panel(resultGame, "Player", false);
 		rg.go_player = player;
@@ -178,7 +146,7 @@ public static partial class Prefabs
 		rg.go_btnPrev = Panel(resultGame, "btnPrev", false);
 		rg.go_imgResult_win = Panel(resultGame, "imgResult_win", false);
 		rg.go_imgResult_defeat = Panel(resultGame, "imgResult_defeat", false);
-		Label(Panel(resultGame, "btnContinue"), "Label", "ПРОДОЛЖИТЬ");
+		Captioned(resultGame, "btnContinue", "ПРОДОЛЖИТЬ");
 
 		// ---- Dead: the player's car was destroyed; choose a car (UI_Vis_SelectCar), respawn after 10 s or Continue ----
 		UI_Vis_SelectCar sc = Script<UI_Vis_SelectCar>(Window("Dead", windows));
@@ -186,12 +154,8 @@ public static partial class Prefabs
 		Label(dead, "Label", "ВЫ УНИЧТОЖЕНЫ");
 		sc.txt_timer = Label(dead, "timer", "");
 		sc.cars_scroll_itemParent = Wiring.Child(dead, "Cars").transform;
-		Label(Panel(dead, "btnContinue"), "Label", "ПРОДОЛЖИТЬ");
+		Captioned(dead, "btnContinue", "ПРОДОЛЖИТЬ");
 		Wiring.Fill(sc);
-
-		List<GameObject> all = new List<GameObject> { slotPlayer, slotEnemy, lobbyCar, hudPlayer, hudPoint };
-		all.AddRange(windows);
-		return all.ToArray();
 	}
 
 	/// <summary>A HUD point marker (letter and capture fill); the HUD's centre panel holds one too.</summary>

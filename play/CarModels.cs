@@ -1,7 +1,6 @@
 // The car and weapon models as the project's assets hold them: Car_1…Car_5 (Service_DataPrefabs.cars, and
 // Resources for PhotonNetwork.Instantiate under the same ids), Weapon_1…Weapon_5 (Service_DataPrefabs.weapons),
 // the floating damage text and the effects the cars instantiate (explosion, bomb barrel, smoke cloud).
-// Prefab assets survive scene loads, so they are built once per engine lifetime (again after EngineHost.Reset).
 //
 // Car_n (tag Car, layer 8): BoxCollider, Rigidbody, PhotonView, RCC_CarControllerV3, RCC_PhotonNetwork,
 //   Car_Setup, Car_Health, AI_Car, Car_Sync, the ability components;
@@ -9,9 +8,6 @@
 //   name (TextMeshPro), healParticle, Weapon_Place_1…n, and the ability's parts (tesla/tesla_1, beams/beam_1…5,
 //   barrelSpawnPoint, barrel, barrelBrake, healZone, healBurst, bumper).
 // Weapon_n: weapon (F3DTurret, F3DFXController, F3DPlayerTurretController)/turretPosNorm, weapon/1/2 (the mount)/weapon_look.
-using System;
-using System.Collections;
-using System.Reflection;
 using AlteDex;
 using TMPro;
 using UnityEngine;
@@ -42,29 +38,15 @@ public static partial class Prefabs
 		("Weapon_5", WeaponType.MachineGun, 60f),
 	};
 
-	static GameObject[] carModels, weaponModels;
-	static GameObject damageTextModel;
-
 	static partial void CarModels(Service_DataPrefabs data)
-	{
-		if (carModels == null || carModels[0] == null)
-			BuildModels();
-		data.cars = (GameObject[])carModels.Clone();
-		data.weapons = (GameObject[])weaponModels.Clone();
-		data.damageText = damageTextModel;
-		foreach (GameObject car in carModels)
-			PhotonNetwork.PrefabCache[car.name] = car;
-	}
-
-	static void BuildModels()
 	{
 		GameObject bang = EngineHost.Prefab("Bang");
 		bang.AddComponent<ParticleSystem>();
 		bang.AddComponent<Weapon_Explosion>().timer = 3f;
 
-		damageTextModel = EngineHost.Prefab("DamageText");
-		TextMeshPro text = damageTextModel.AddComponent<TextMeshPro>();
-		damageTextModel.AddComponent<UI_DamageText>().textMeshPro = text;
+		data.damageText = EngineHost.Prefab("DamageText");
+		TextMeshPro text = data.damageText.AddComponent<TextMeshPro>();
+		data.damageText.AddComponent<UI_DamageText>().textMeshPro = text;
 
 		// The bomb: it sinks until its foot trigger meets the ground; an enemy car in its trigger sets it off.
 		GameObject barrel = EngineHost.Prefab("Barrel");
@@ -85,12 +67,12 @@ public static partial class Prefabs
 		zone.damage = 40;
 		zone.distance = 12f;
 
-		weaponModels = new GameObject[weaponTable.Length];
+		data.weapons = new GameObject[weaponTable.Length];
 		for (int i = 0; i < weaponTable.Length; i++)
-			weaponModels[i] = Weapon(weaponTable[i].id, weaponTable[i].type, weaponTable[i].distance);
-		carModels = new GameObject[carTable.Length];
+			data.weapons[i] = Weapon(weaponTable[i].id, weaponTable[i].type, weaponTable[i].distance);
+		data.cars = new GameObject[carTable.Length];
 		for (int i = 0; i < carTable.Length; i++)
-			carModels[i] = Car(carTable[i].id, carTable[i].carType, carTable[i].places, carTable[i].ability, bang, barrel, smoke);
+			PhotonNetwork.PrefabCache[carTable[i].id] = data.cars[i] = Car(carTable[i].id, carTable[i].carType, carTable[i].places, carTable[i].ability, bang, barrel, smoke);
 	}
 
 	static GameObject Weapon(string id, WeaponType type, float distance)
@@ -240,12 +222,10 @@ public static partial class Prefabs
 		c.radius = radius;
 	}
 
-	// As Unity's serializer leaves them: the public lists and arrays of the scripts are empty, not null.
+	// As Unity's serializer leaves them: the lists and arrays of the scripts are empty, not null.
 	static void Serialized(GameObject root)
 	{
 		foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true))
-			foreach (FieldInfo f in mb.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-				if (!f.IsInitOnly && f.GetValue(mb) == null && (f.FieldType.IsArray || typeof(IList).IsAssignableFrom(f.FieldType)))
-					f.SetValue(mb, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
+			Wiring.Fill(mb, false);
 	}
 }

@@ -11,13 +11,6 @@ public static partial class Prefabs
 {
 	static partial void GarageWindows(Service_DataPrefabs data, List<GameObject> windows)
 	{
-		// A panel or button with its caption (shown by "show" while the panel is active).
-		GameObject Captioned(GameObject parent, string name, string caption, bool active = true)
-		{
-			GameObject go = Panel(parent, name, active);
-			Label(go, "txt", caption);
-			return go;
-		}
 		GameObject[] Blanks(GameObject parent, string name, int count)
 		{
 			GameObject[] list = new GameObject[count];

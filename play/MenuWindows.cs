@@ -38,8 +38,7 @@ public static partial class Prefabs
 		menu.recommend = Panel(go, "recommend", false);
 		menu.recommend.AddComponent<EMOpenCloseMotion>();
 		menu.recommendText = Label(menu.recommend, "recommendText", "");
-		menu.taskComplete = Panel(go, "taskComplete", false);
-		Label(menu.taskComplete, "label", "Задание выполнено!", "т_ЗаданиеВыполнено");
+		menu.taskComplete = Captioned(go, "taskComplete", "Задание выполнено!", false, "т_ЗаданиеВыполнено");
 		Wiring.Fill(menu);
 	}
 
@@ -81,13 +80,11 @@ public static partial class Prefabs
 		// the name popup: type the new name into txt_UserNameInput_PopUp, send click_changeDisplayName
 		profile.scroll = Wiring.Child<RectTransform>(go, "scroll");
 		profile.scroll_itemParent = Wiring.Child(profile.scroll.gameObject, "avatars").transform;
-		profile.payChangeName = Panel(go, "payChangeName", false);
-		Label(profile.payChangeName, "label", "Смена имени стоит " + profile.priceChangeName + " GC");
+		profile.payChangeName = Captioned(go, "payChangeName", "Смена имени стоит " + profile.priceChangeName + " GC", false);
 
 		GameObject avatar = EngineHost.Prefab("AvatarItem");
 		UI_Vis_AvatarItem item = avatar.AddComponent<UI_Vis_AvatarItem>();
-		item.goLock = Panel(avatar, "goLock");
-		Label(item.goLock, "label", "Закрыто");
+		item.goLock = Captioned(avatar, "goLock", "Закрыто");
 		Wiring.Fill(item);
 		profile.avatarPrefab = avatar;
 		Wiring.Fill(profile);
@@ -100,11 +97,9 @@ public static partial class Prefabs
 		UI_Vis_Settings settings = Script<UI_Vis_Settings>(w);
 		Label(go, "title", "Настройки", "т_Настройки");
 		// SetQuality 0..2 and SetResolution 0.5, 0.75, 1; the chosen one is tinted
-		GameObject quality = Wiring.Child(go, "quality");
-		Label(quality, "label", "Качество", "т_Качество");
+		GameObject quality = Captioned(go, "quality", "Качество", true, "т_Качество");
 		settings.qualityImage = new[] { Wiring.Child<Image>(quality, "low"), Wiring.Child<Image>(quality, "medium"), Wiring.Child<Image>(quality, "high") };
-		GameObject resolution = Wiring.Child(go, "resolution");
-		Label(resolution, "label", "Разрешение", "т_Разрешение");
+		GameObject resolution = Captioned(go, "resolution", "Разрешение", true, "т_Разрешение");
 		settings.resolutionImage = new[] { Wiring.Child<Image>(resolution, "r50"), Wiring.Child<Image>(resolution, "r75"), Wiring.Child<Image>(resolution, "r100") };
 		// the language button calls Localisation.ChoseLang on the services: "send Services ChoseLang"
 		Label(go, "language", "Язык: русский", "т_Язык");
@@ -126,14 +121,10 @@ public static partial class Prefabs
 		// one quest: its reward is claimed with "send Task(Clone)#2 click_getReward" when btn_GetRewardCan shows
 		GameObject task = EngineHost.Prefab("Task");
 		UI_Vis_Tasks_Item item = task.AddComponent<UI_Vis_Tasks_Item>();
-		item.go_SC = Panel(task, "go_SC");
-		Label(item.go_SC, "label", "SC");
-		item.go_GC = Panel(task, "go_GC");
-		Label(item.go_GC, "label", "GC");
-		item.btn_GetReward = Panel(task, "btn_GetReward");
-		Label(item.btn_GetReward, "label", "Награда", "т_Награда");
-		item.btn_GetRewardCan = Panel(task, "btn_GetRewardCan");
-		Label(item.btn_GetRewardCan, "label", "Забрать!", "т_Забрать");
+		item.go_SC = Captioned(task, "go_SC", "SC");
+		item.go_GC = Captioned(task, "go_GC", "GC");
+		item.btn_GetReward = Captioned(task, "btn_GetReward", "Награда", true, "т_Награда");
+		item.btn_GetRewardCan = Captioned(task, "btn_GetRewardCan", "Забрать!", true, "т_Забрать");
 		Wiring.Fill(item);
 		data.questItem = task;
 	}

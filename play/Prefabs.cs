@@ -67,4 +67,12 @@ public static partial class Prefabs
 		go.SetActive(true);
 		return t;
 	}
+
+	/// <summary>A child panel or button (<see cref="Panel"/>) with its caption in a child <see cref="Label"/> "Label".</summary>
+	public static GameObject Captioned(GameObject parent, string name, string caption, bool active = true, string key = null)
+	{
+		GameObject go = Panel(parent, name, active);
+		Label(go, "Label", caption, key);
+		return go;
+	}
 }

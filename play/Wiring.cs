@@ -33,8 +33,9 @@ public static class Wiring
 		return c;
 	}
 
-	/// <summary>Fills every empty serialized field of a game script.</summary>
-	public static void Fill(Component c)
+	/// <summary>Fills every empty serialized field of a game script; with <paramref name="references"/> false,
+	/// only its lists and arrays.</summary>
+	public static void Fill(Component c, bool references = true)
 	{
 		for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 		{
@@ -45,6 +46,8 @@ public static class Wiring
 				if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
 					continue;
 				if (f.GetCustomAttribute<NonSerializedAttribute>() != null)
+					continue;
+				if (!references && !f.FieldType.IsArray && !typeof(IList).IsAssignableFrom(f.FieldType))
 					continue;
 				object value = Blank(f.FieldType, f.Name, c.gameObject);
 				if (value != null)

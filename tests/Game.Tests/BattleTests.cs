@@ -12,9 +12,7 @@ using Xunit;
 /// </summary>
 public class BattleTests : GameTest
 {
-	static ModeController Mc { get { return ModeController.instance; } }
 	static Car_Sync Me { get { return Mc.myCarSync; } }
-	static Service_PlayerData Player { get { return Service_PlayerData.instance; } }
 
 	public BattleTests()
 	{

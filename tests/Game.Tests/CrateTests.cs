@@ -11,8 +11,6 @@ using Xunit;
 /// </summary>
 public class CrateTests : GameTest
 {
-	static Service_PlayerData Player { get { return Service_PlayerData.instance; } }
-
 	public CrateTests()
 	{
 		StartGame();

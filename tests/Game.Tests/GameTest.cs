@@ -71,6 +71,9 @@ public abstract class GameTest : IDisposable
 			EngineHost.Frame();
 	}
 
+	protected static Service_PlayerData Player { get { return Service_PlayerData.instance; } }
+	protected static ModeController Mc { get { return ModeController.instance; } }
+
 	/// <summary>The name of the open (full-screen) window, or null.</summary>
 	protected static string OpenWindow
 	{

@@ -9,8 +9,6 @@ using Xunit;
 /// </summary>
 public class GarageMenuTests : GameTest
 {
-	static Service_PlayerData Player { get { return Service_PlayerData.instance; } }
-
 	public GarageMenuTests()
 	{
 		StartGame();

@@ -10,7 +10,6 @@ using Xunit;
 /// </summary>
 public class GarageTests : GameTest
 {
-	static Service_PlayerData Player { get { return Service_PlayerData.instance; } }
 	static Car_Info Car(string id) { return Player.getCarByID(id); }
 
 	public GarageTests()

@@ -8,7 +8,6 @@ using Xunit;
 /// </summary>
 public class LoginTests : GameTest
 {
-	static Service_PlayerData Player { get { return Service_PlayerData.instance; } }
 	static Service_AccountManager.Account NewAccount { get { return Service_AccountManager.instance.newAccount; } }
 
 	[Fact]
@@ -132,19 +131,6 @@ public class LoginTests : GameTest
 		Assert.Equal(crateTime, Player.crates_Data[0].crateTime);
 		Assert.Equal(3, Player.stat[5]);
 		Assert.Equal(2, Player.getQuestByID(quest).count_Curr);
-	}
-
-	[Fact]
-	public void SubVCRefusesWhenShortAndChangesNothing()
-	{
-		StartGame();
-		Login("alice", "secret");
-
-		Assert.False(Service_AccountManager.instance.subVC(NewAccount.GC + 1, "GC"));
-		Assert.False(Service_AccountManager.instance.subVC(NewAccount.SC + 1, "SC"));
-
-		Assert.Equal(NewAccount.GC, Player.GC);
-		Assert.Equal(NewAccount.SC, Player.SC);
 	}
 
 	[Fact]

@@ -12,9 +12,6 @@ using Xunit;
 /// </summary>
 public class MatchTests : GameTest
 {
-	static ModeController Mc { get { return ModeController.instance; } }
-	static Service_PlayerData Player { get { return Service_PlayerData.instance; } }
-
 	public MatchTests()
 	{
 		Random.InitState(2); // bob's daily tasks then include driving and damage
