@@ -434,7 +434,7 @@ public class Service_AccountManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Итоги боя: деньги (и награда за уровень), опыт, время, убийства, смерти, время использования
+    /// Итоги боя: деньги (и награда за уровень), опыт (и очки боя forAdd_exp), время, убийства, смерти, время использования
     /// предметов (номер в inventory, секунды), прогресс квестов. isWin (0 поражение, 1 победа, 2 ничья) не хранится.
     /// </summary>
     public void saveBattleStat_ForAdd(int isWin, int money, int exp, int time, int kills, int deads, List<KeyValuePair<int, int>> inventoryTime)
@@ -442,7 +442,7 @@ public class Service_AccountManager : MonoBehaviour
         Service_PlayerData pd = Service_PlayerData.instance;
         pd.SC += money + forAdd_SC;
         pd.GC += forAdd_GC;
-        pd.stat[3] += exp;
+        pd.stat[3] += exp + forAdd_exp;
         pd.stat[4] += time;
         pd.stat[5] += kills;
         pd.stat[6] += deads;

@@ -1030,7 +1030,7 @@ public class Service_PlayerData : MonoBehaviour
             exp = instance.stat[3];  //текущий
         }
 
-        int result = 0;
+        int result = 1; //игрок начинает с 1 уровня
 
         int currExp = exp;
       
@@ -1083,11 +1083,11 @@ public class Service_PlayerData : MonoBehaviour
     {
         //1 уровень выдает 0 сумму
         if (level <= 1) return 0;
+        level -= 1; //опыт всех уровней до этого
 
         int currEl = 0;
         int summEl = 0;
-        // Sums the first min(level, table length) entries, so the total counts level entries
-        // rather than level - 1.
+        // Sums the first min(level - 1, table length) entries, the exp of each level before this one.
         for (int i = 0; i < Service_Balance.instance.levels_Exp.Length; i++)
         {
             if (level > i)
@@ -1098,8 +1098,8 @@ public class Service_PlayerData : MonoBehaviour
         }
 
         // Levels above the table length are filled in by repeating the last entry. Example with
-        // table [100, 200] and level 4: 100 + 200 from the table, then 200 + 200 more, for a total
-        // of 700.
+        // table [100, 200] and level 4: 100 + 200 from the table, then 200 more, for a total
+        // of 500.
         if (currEl < level)
         {
             do

@@ -45,6 +45,7 @@ public class UI_Func_Controller : MonoBehaviour {
 		if (name == "MainMenu" && Service_AccountManager.instance && Service_AccountManager.instance.isNewLevel) {
 			Service_AccountManager.instance.isNewLevel = false;
 			name = "NewLevel";
+			isBack = true; // окно наград уровня не попадает в историю
 		}
 
 		GameObject prefab = null;

@@ -130,7 +130,7 @@ public class CrateTests : GameTest
 			new Service_Editor_CrateItems_Item { id = "GC", req_level = 100, typeReward = CrateItem_Type.GC },
 			new Service_Editor_CrateItems_Item { id = "Car_2", rarity = CrateItem_Rarity.Rare, typeReward = CrateItem_Type.Car },
 			new Service_Editor_CrateItems_Item { id = "Ava_5", rarity = CrateItem_Rarity.Epic, typeReward = CrateItem_Type.Avatar },
-			new Service_Editor_CrateItems_Item { id = "Weapon_4", req_level = 1, rarity = CrateItem_Rarity.Legend, typeReward = CrateItem_Type.Craft_Weapon },
+			new Service_Editor_CrateItems_Item { id = "Weapon_4", req_level = 2, rarity = CrateItem_Rarity.Legend, typeReward = CrateItem_Type.Craft_Weapon },
 		};
 		Service_Editor_Crates.instance.items.Add(new Service_Editor_Crates.Service_Editor_Crates_Item
 		{

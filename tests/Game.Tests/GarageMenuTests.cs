@@ -145,7 +145,7 @@ public class GarageMenuTests : GameTest
 	[Fact]
 	public void ANewLevelListsItsThingsAndGivesItsSkinsInsteadOfTheMainMenu()
 	{
-		Player.stat[3] = 150; // level 1
+		Player.stat[3] = 5001; // level 2
 		Service_AccountManager.instance.isNewLevel = true;
 
 		UI_Func_Controller.instance.openWindow("MainMenu");
@@ -156,6 +156,8 @@ public class GarageMenuTests : GameTest
 		Assert.DoesNotContain(Object.FindObjectsOfType<UI_Vis_NewLevel_Item>(), i => i.itemName.text == "Гром");
 		Assert.Equal(2, Player.getSkinByID("Skin_Car_2").skinState);
 		Command("send NewLevel click_Continue");
+		Assert.Equal("MainMenu", OpenWindow);
+		Command("send MainMenu click_back");
 		Assert.Equal("MainMenu", OpenWindow);
 	}
 

@@ -5,8 +5,8 @@ using Xunit;
 /// The garage (issue 4): car slots, stock and craft, CarInfo, upgrades, the weapon slots, the recommendation and
 /// skins, each from a logged-in start with the clicks the buttons send, and what it saves checked after a restart.
 /// The new account: Car_1 (10 blueprints) in slot 0 with Weapon_1/Weapon_2, slot 1 free, slot 2 for 50 GC,
-/// slot 3 from level 2; Car_4 uncrafted with 10 blueprints; Weapon_3 uncrafted with 5 blueprints (2 a craft);
-/// the skin Skin_Car_1_Camo owned; SC 5000, GC 100, level 0.
+/// slot 3 from level 3; Car_4 uncrafted with 10 blueprints; Weapon_3 uncrafted with 5 blueprints (2 a craft);
+/// the skin Skin_Car_1_Camo owned; SC 5000, GC 100, level 1.
 /// </summary>
 public class GarageTests : GameTest
 {
@@ -68,7 +68,7 @@ public class GarageTests : GameTest
 		Assert.Equal("Car_1", TextAt("Cars/slot_0/car/carID"));
 		Assert.True(Shown("Cars/slot_1/add"));
 		Assert.Equal("50", TextAt("Cars/slot_2/buy/price"));
-		Assert.Contains(">2<", TextAt("Cars/slot_3/locked/reqLevel"));
+		Assert.Contains(">3<", TextAt("Cars/slot_3/locked/reqLevel"));
 
 		Click("Canvas toBack");
 		SlotCar4();
@@ -181,7 +181,7 @@ public class GarageTests : GameTest
 	[Fact]
 	public void CraftingACarTakesItsSCAndMountsItsDefaultWeapons()
 	{
-		Player.stat[3] = 150; // level 1, which Car_2 needs
+		Player.stat[3] = 5001; // level 2, which Car_2 needs
 		Player.addCar("Car_2").addCraft(10); // blueprints from a crate, as its Close gives them
 		Click("MainMenu click_openWindow craft_car");
 		Click("CraftStock click_Item 0");
@@ -204,7 +204,7 @@ public class GarageTests : GameTest
 	public void ACarIsNotCraftedWithoutBlueprintsNorBelowItsLevel()
 	{
 		Click("MainMenu click_openWindow craft_car");
-		foreach (int item in new[] { 1, 2 }) // Car_3: no blueprints; Car_4: blueprints, but level 1 needed
+		foreach (int item in new[] { 1, 2 }) // Car_3: no blueprints; Car_4: blueprints, but level 2 needed
 		{
 			Click("CraftStock click_Item " + item);
 			Click("CarInfo click_Craft");

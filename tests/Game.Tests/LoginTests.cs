@@ -20,7 +20,7 @@ public class LoginTests : GameTest
 		Assert.True(PhotonNetwork.connectedAndReady);
 		Assert.Null(GameObject.Find("Canvas/Login"));
 		Assert.Equal("alice", TextAt("Canvas/Header/txt_Name"));
-		Assert.Equal("0", TextAt("Canvas/Header/txt_Level"));
+		Assert.Equal("1", TextAt("Canvas/Header/txt_Level"));
 		Assert.Equal("" + NewAccount.SC, TextAt("Canvas/Header/txt_SC"));
 		Assert.Equal("" + NewAccount.GC, TextAt("Canvas/Header/txt_GC"));
 		Assert.Equal("Car_1", Player.car_curr);

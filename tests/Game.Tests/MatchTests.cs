@@ -132,7 +132,7 @@ public class MatchTests : GameTest
 		Assert.Equal(new[] { "ПОРАЖЕНИЕ", "ПОБЕДА", "НИЧЬЯ" }[Mc.resultBattle], TextAt("ResultWin/" + outcome[Mc.resultBattle] + "/Label"));
 		Command("key W 0");
 		int distance = Mathf.RoundToInt(Mc.myStatDistance);
-		int damageDone = Mc.myStatDamage;
+		int damageDone = Mc.myStatDamage, points = Mc.myStatPoints;
 		Assert.True(distance > 0);
 
 		Until(() => OpenWindow == "ResultExp", 12f);
@@ -150,12 +150,38 @@ public class MatchTests : GameTest
 		Restart();
 		Login("bob", "pw");
 		Assert.Equal(5000 + 2 * money, Player.SC);
-		Assert.Equal(2 * money, Player.stat[3]);
+		Assert.Equal(2 * money + points, Player.stat[3]);
 		Assert.True(Player.stat[4] >= 7);
 		Quest_Info drive = Player.quests_Data.Find(q => q.questItem.questType == QuestType.Distance);
 		Quest_Info damage = Player.quests_Data.Find(q => q.questItem.questType == QuestType.Damage);
 		Assert.Equal(quests[drive.questItem.id] + distance, drive.count_Curr);
 		Assert.Equal(quests[damage.questItem.id] + damageDone, damage.count_Curr);
+	}
+
+	[Fact]
+	public void ALevelUpInAMatchIsAnnouncedAndPaidOnce_TheNextMatchAtThatLevelAnnouncesNone()
+	{
+		Assert.Equal("1", TextAt("Canvas/Header/txt_Level"));
+		for (int match = 0; match < 2; match++)
+		{
+			Play(8f);
+			ToBattle();
+			Mc.myCarSync.addStat(5500 * (1 - match), 0, 0); // damage done: 5500 points in the first match only
+			Until(() => OpenWindow == "ResultExp", 25f);
+			Until(() => !UI_Vis_ResultExp.instance.isAnimExp, 6f);
+			Assert.Equal("2", TextAt("ResultExp/txt_level"));
+			Assert.Equal(match == 0, UI_Vis_ResultExp.instance.isNewLevel);
+			Click("ResultExp click_Continue");
+			int money = int.Parse(TextAt("ResultGame/Player/Money")), sc = Player.SC, exp = Player.stat[3], points = Mc.myStatPoints;
+			Click("ResultGame toContinue");
+			Until(() => SceneManager.GetActiveScene().name == "test_garage" && OpenWindow != null, 5f);
+
+			Assert.Equal(sc + money + (match == 0 ? 500 : 0), Player.SC);
+			Assert.Equal(exp + money + points, Player.stat[3]);
+			Assert.Equal("2", TextAt("Canvas/Header/txt_Level"));
+			Assert.Equal(match == 0 ? "NewLevel" : "MainMenu", OpenWindow);
+			Command("send NewLevel click_Continue");
+		}
 	}
 
 	[Fact]
@@ -286,7 +312,7 @@ public class MatchTests : GameTest
 		Login("bob", "pw");
 		Assert.Equal(5150, Player.SC);
 		Assert.Equal(gc + 5, Player.GC);
-		Assert.Equal(new[] { 40, 30, 2, 1 }, new[] { Player.stat[3], Player.stat[4], Player.stat[5], Player.stat[6] });
+		Assert.Equal(new[] { 110, 30, 2, 1 }, new[] { Player.stat[3], Player.stat[4], Player.stat[5], Player.stat[6] });
 		Assert.Equal(usage + 3, Player.inventory_time[0]);
 	}
 }
