@@ -25,7 +25,7 @@ public static partial class Prefabs
 		("Car_2", "storm", 3, "bomb"),
 		("Car_3", "tank", 4, "taran"),
 		("Car_4", "medic", 2, "heal"),
-		("Car_5", "tank", 3, "gas"),
+		("Car_5", "storm", 3, "gas"),
 	};
 
 	// id, effects type, auto-fire distance (the catalogue's distance).
@@ -200,8 +200,6 @@ public static partial class Prefabs
 				break;
 			case "gas":
 				car.AddComponent<Weapon_SmokeController>().smokePrefab = smoke;
-				// Its catalogue type is "tank": a bot's AI_Car calls Car_Velocity without a check.
-				car.AddComponent<Car_Velocity>();
 				break;
 		}
 		Serialized(car);

@@ -27,6 +27,11 @@ public class UI_Vis_CraftStock : MonoBehaviour, IVisWindow {
 		instance = this;
 	}
 
+	// список закрыт - слот, для которого он открыт, больше не ждет машину
+	void OnDestroy () {
+		Service_Garage.instance.temp_numSlot_Car = -1;
+	}
+
 	public void setup () {
 		for (int i = 0; i < listItemsGO.Count; i++) {
 			Destroy (listItemsGO [i]);
@@ -104,7 +109,6 @@ public class UI_Vis_CraftStock : MonoBehaviour, IVisWindow {
 			// открыто из слота гаража - машина сразу в слот
 			if (Service_Garage.instance.temp_numSlot_Car != -1) {
 				UI_Func_Controller.instance.popup.GetComponent<UI_Vis_CarInfo> ().click_select ();
-				Service_Garage.instance.temp_numSlot_Car = -1;
 				UI_Func_Controller.instance.toBack ();
 			}
 			break;

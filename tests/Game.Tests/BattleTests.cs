@@ -198,8 +198,10 @@ public class BattleTests : GameTest
 	{
 		Battle("Car_5", true, false);
 		Car_Sync enemy = Put(2, 6f, -50f), mate = Put(1, -6f, -50f);
+		float top = Me.GetComponent<RCC_CarControllerV3>().maxspeed;
 		Command("key G 1");
 		Command("key G 0");
+		Assert.Equal(top, Me.GetComponent<RCC_CarControllerV3>().maxspeed); // smoke alone, no boost
 		EngineHost.Run(1.5f);
 		Weapon_DamageZone cloud = Object.FindObjectOfType<Weapon_DamageZone>();
 		Assert.Equal(Me, cloud.myPlayer);
@@ -210,6 +212,17 @@ public class BattleTests : GameTest
 		Assert.NotNull(Object.FindObjectOfType<Weapon_DamageZone>());
 		EngineHost.Run(1.5f);
 		Assert.Null(Object.FindObjectOfType<Weapon_DamageZone>());
+	}
+
+	[Fact]
+	public void ABotInTheSmokeCar_SmokesWhenAnEnemyIsNear()
+	{
+		Random.InitState(1); // the bots' draw puts a Car_5 in each team
+		Battle("Car_1", true, false);
+		Car_Sync bot = Hold(Bots(2).Find(b => b.carSetup.carID == "Car_5"), new Vector3(0f, 0f, -40f));
+		bot.GetComponent<AI_Car>().enabled = true;
+		EngineHost.Run(5f);
+		Assert.Equal(bot, Object.FindObjectOfType<Weapon_DamageZone>().myPlayer);
 	}
 
 	[Fact]

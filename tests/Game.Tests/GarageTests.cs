@@ -140,6 +140,21 @@ public class GarageTests : GameTest
 	}
 
 	[Fact]
+	public void TheMainMenusStockOpensTheCarsInfoAfterASlotsListWasLeft()
+	{
+		CraftCar4();
+		Click("MainMenu click_openWindow Cars");
+		Click("Cars/slot_1 click_ChangeCarInSlot");
+		Click("Canvas toBack");
+		Click("Canvas toBack");
+		Click("MainMenu click_openWindow stock_car");
+		Click("CraftStock click_Item 0");
+		Assert.Equal("Медик", TextAt("CarInfo/txt_Name"));
+		Assert.Equal("-", Player.slots[1]);
+		Assert.Equal("Car_1", Player.car_curr);
+	}
+
+	[Fact]
 	public void BuyingASlotTakesItsGC()
 	{
 		Click("MainMenu click_openWindow Cars");
