@@ -81,6 +81,7 @@ public static partial class Prefabs
 		profile.scroll = Wiring.Child<RectTransform>(go, "scroll");
 		profile.scroll_itemParent = Wiring.Child(profile.scroll.gameObject, "avatars").transform;
 		profile.payChangeName = Captioned(go, "payChangeName", "Смена имени стоит " + profile.priceChangeName + " GC", false);
+		Captioned(profile.payChangeName, "btn_Pay", "Оплатить").AddComponent<ButtonClick>().method = "click_PayChangeName";
 
 		GameObject avatar = EngineHost.Prefab("AvatarItem");
 		UI_Vis_AvatarItem item = avatar.AddComponent<UI_Vis_AvatarItem>();
@@ -101,6 +102,8 @@ public static partial class Prefabs
 		settings.qualityImage = new[] { Wiring.Child<Image>(quality, "low"), Wiring.Child<Image>(quality, "medium"), Wiring.Child<Image>(quality, "high") };
 		GameObject resolution = Captioned(go, "resolution", "Разрешение", true, "т_Разрешение");
 		settings.resolutionImage = new[] { Wiring.Child<Image>(resolution, "r50"), Wiring.Child<Image>(resolution, "r75"), Wiring.Child<Image>(resolution, "r100") };
+		// the toggles fps, vibrate, notification and sliders distanceCamera, speedRotation are Wiring.Fill's children:
+		// "type Settings/fps true", then "send Settings/fps SetFPS true"
 		// the language button calls Localisation.ChoseLang on the services: "send Services ChoseLang"
 		Label(go, "language", "Язык: русский", "т_Язык");
 		Wiring.Fill(settings);
@@ -118,13 +121,14 @@ public static partial class Prefabs
 		tasks.txt_Progress = Label(tasks.go_Desc, "txt_Progress", "");
 		Wiring.Fill(tasks);
 
-		// one quest: its reward is claimed with "send Task(Clone)#2 click_getReward" when btn_GetRewardCan shows
+		// one quest: its reward is claimed with "send Task(Clone)#2/btn_GetRewardCan click_getReward" when that button shows
 		GameObject task = EngineHost.Prefab("Task");
 		UI_Vis_Tasks_Item item = task.AddComponent<UI_Vis_Tasks_Item>();
 		item.go_SC = Captioned(task, "go_SC", "SC");
 		item.go_GC = Captioned(task, "go_GC", "GC");
 		item.btn_GetReward = Captioned(task, "btn_GetReward", "Награда", true, "т_Награда");
 		item.btn_GetRewardCan = Captioned(task, "btn_GetRewardCan", "Забрать!", true, "т_Забрать");
+		item.btn_GetRewardCan.AddComponent<ButtonClick>().method = "click_getReward";
 		Wiring.Fill(item);
 		data.questItem = task;
 	}

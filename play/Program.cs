@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -77,11 +78,30 @@ public static class Program
 			output.WriteLine("no object: " + p[0]);
 			return;
 		}
+		// the method of the named object or of its nearest parent that has it; a built button's method
+		// (ButtonClick) only through that button, which Find gives only while it is shown
+		Transform t = go.transform;
+		while (t.parent != null && !Has(t.gameObject, p[1]))
+			t = t.parent;
+		foreach (ButtonClick b in t.gameObject.GetComponentsInChildren<ButtonClick>(true))
+			if (b.method == p[1] && b.gameObject != go)
+			{
+				output.WriteLine("send: " + p[1] + " is clicked through its button " + PathOf(b.transform));
+				return;
+			}
 		if (p.Length > 2)
-			go.SendMessage(p[1], ParseArgument(p[2]));
+			t.gameObject.SendMessage(p[1], ParseArgument(p[2]));
 		else
-			go.SendMessage(p[1]);
+			t.gameObject.SendMessage(p[1]);
 		EngineHost.Frame();
+	}
+
+	static bool Has(GameObject go, string method)
+	{
+		foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
+			if (b.GetType().GetMember(method, MemberTypes.Method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Length > 0)
+				return true;
+		return false;
 	}
 
 	static object ParseArgument(string s)
@@ -100,12 +120,22 @@ public static class Program
 		string[] p = rest.Split(new[] { ' ' }, 2);
 		GameObject go = Find(p[0]);
 		InputField field = go != null ? go.GetComponent<InputField>() : null;
-		if (field == null)
+		Toggle toggle = go != null ? go.GetComponent<Toggle>() : null;
+		Slider slider = go != null ? go.GetComponent<Slider>() : null;
+		string text = p.Length > 1 ? p[1] : "";
+		bool on;
+		float value;
+		if (field != null)
+			field.text = text;
+		else if (toggle != null && bool.TryParse(text, out on))
+			toggle.isOn = on;
+		else if (slider != null && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+			slider.value = value;
+		else
 		{
-			output.WriteLine("no input field: " + p[0]);
+			output.WriteLine("no input field, toggle (true or false) or slider (a number): " + p[0]);
 			return;
 		}
-		field.text = p.Length > 1 ? p[1] : "";
 		EngineHost.Frame();
 	}
 
@@ -184,4 +214,11 @@ public static class Program
 		}
 		return null;
 	}
+}
+
+/// <summary>A built button whose click is the only way to its handler: send refuses <see cref="method"/>
+/// to the object that has it unless the path names this button.</summary>
+public class ButtonClick : MonoBehaviour
+{
+	public string method;
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Android local-notification plugin: nothing reaches a phone; a sent notification
-// is kept in the public list of scheduled ones until it is cancelled.
+// is kept in the public list of scheduled ones until it is cancelled, and printed as one line.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -33,6 +33,7 @@ namespace Assets.SimpleAndroidNotifications
 		{
 			Cancel(notificationParams.Id);
 			Scheduled.Add(notificationParams);
+			Debug.Log("Notification: in " + notificationParams.Delay + " " + notificationParams.Title + ": " + notificationParams.Message);
 		}
 
 		public static int SendWithAppIcon(TimeSpan delay, string title, string message, Color smallIconColor, NotificationIcon smallIcon = NotificationIcon.Bell)
@@ -46,7 +47,7 @@ namespace Assets.SimpleAndroidNotifications
 				SmallIcon = smallIcon,
 				SmallIconColor = smallIconColor
 			};
-			Scheduled.Add(p);
+			SendCustom(p);
 			return p.Id;
 		}
 

@@ -72,14 +72,15 @@ public class GarageMenuTests : GameTest
 		Assert.Equal(price + 10, Player.GC);
 
 		Command("type Profile/txt_UserNameInput_PopUp Robert");
+		Assert.StartsWith("no object", Command("send Profile/payChangeName/btn_Pay click_PayChangeName"));
 		Command("send Profile click_changeDisplayName");
-		Assert.True(GameObject.Find("Profile/payChangeName").activeSelf);
-		Command("send Profile click_PayChangeName");
+		Assert.StartsWith("send: click_PayChangeName is clicked through", Command("send Profile click_PayChangeName"));
+		Click("Profile/payChangeName/btn_Pay click_PayChangeName");
 		Assert.Equal("Robert", TextAt("Canvas/Header/txt_Name"));
 		Assert.Equal(10, Player.GC);
 
 		Command("type Profile/txt_UserNameInput_PopUp Bobby");
-		Command("send Profile click_PayChangeName");
+		Click("Profile/payChangeName/btn_Pay click_PayChangeName");
 		Assert.Equal("Robert", TextAt("Canvas/Header/txt_Name"));
 		Assert.Equal(10, Player.GC);
 
@@ -89,21 +90,28 @@ public class GarageMenuTests : GameTest
 	}
 
 	[Fact]
-	public void SettingsChangeQualityAndResolutionAndKeepThemAfterARestart()
+	public void SettingsChangeQualityResolutionFPSAndCameraAndKeepThemAfterARestart()
 	{
 		Command("send MainMenu click_openWindow Settings");
 		Command("send Settings SetQuality 2");
 		Command("send Settings SetResolution 0.5");
+		Command("type Settings/fps true");
+		Click("Settings/fps SetFPS true");
+		Command("type Settings/distanceCamera 150");
+		Click("Settings/distanceCamera GetDistance");
 		Assert.Equal(2, QualitySettings.GetQualityLevel());
 
 		Restart();
 
 		Assert.Equal(2, QualitySettings.GetQualityLevel());
 		Assert.Equal(640, Screen.width);
+		Assert.Equal("FPS: 30", TextAt("Canvas/FPS"));
 		Login("alice", "secret");
 		Command("send MainMenu click_openWindow Settings");
 		Assert.NotEqual(Color.white, GameObject.Find("Settings/quality/high").GetComponent<Image>().color);
 		Assert.NotEqual(Color.white, GameObject.Find("Settings/resolution/r50").GetComponent<Image>().color);
+		Assert.True(GameObject.Find("Settings/fps").GetComponent<Toggle>().isOn);
+		Assert.Equal(150f, GameObject.Find("Settings/distanceCamera").GetComponent<Slider>().value);
 	}
 
 	[Fact]
@@ -119,10 +127,13 @@ public class GarageMenuTests : GameTest
 	}
 
 	[Fact]
-	public void TasksShowThreeQuestsAndACompletedOnePaysOnce()
+	public void TasksShowThreeQuestsAndOnlyACompletedOnePaysOnce()
 	{
 		Command("send MainMenu click_openWindow Tasks");
 		Assert.Equal(3, Object.FindObjectsOfType<UI_Vis_Tasks_Item>().Length);
+		int sc = Player.SC, gc = Player.GC;
+		Assert.StartsWith("send: click_getReward is clicked through", Command("send Task(Clone) click_getReward"));
+		Assert.StartsWith("no object", Command("send Task(Clone)/btn_GetRewardCan click_getReward"));
 
 		// a battle's progress (Service_PlayerData.saveQuestProgress) completes the first quest
 		Quest_Info quest = Player.quests_Data[0];
@@ -130,16 +141,14 @@ public class GarageMenuTests : GameTest
 		Command("send Canvas toBack");
 		Command("send MainMenu click_openWindow Tasks");
 		Assert.True(GameObject.Find("Task(Clone)/btn_GetRewardCan").activeSelf);
-		int sc = Player.SC, gc = Player.GC;
 		int reward = quest.questItem.reward;
 		bool isSC = quest.questItem.rewardType == RewardType.SC;
 
-		Command("send Task(Clone) click_getReward");
-		Command("send Task(Clone) click_getReward");
+		Click("Task(Clone)/btn_GetRewardCan click_getReward");
+		Assert.StartsWith("no object", Command("send Task(Clone)/btn_GetRewardCan click_getReward"));
 
 		Assert.Equal(sc + (isSC ? reward : 0), Player.SC);
 		Assert.Equal(gc + (isSC ? 0 : reward), Player.GC);
-		Assert.Null(GameObject.Find("Task(Clone)/btn_GetRewardCan"));
 	}
 
 	[Fact]
