@@ -116,7 +116,8 @@ public class Service_PlayerData : MonoBehaviour
             Service_Editor_Cars.Service_Editor_Cars_Item item = Service_Editor_Cars.instance.getCarByID(cars_FromPlayfab[i].carID);
             // The editor item must exist for this car ID, otherwise item.ItemId throws.
             addCar(item.ItemId, false, false);
-            addWeaponsToCar(cars_FromPlayfab[i].carID, false);
+            if (inventory.Contains(cars_FromPlayfab[i].carID)) //несобранная машина держит орудия из каталога до сборки
+                addWeaponsToCar(cars_FromPlayfab[i].carID, false);
             addSettingsToCar(cars_FromPlayfab[i].carID, cars_FromPlayfab[i].carLevel, cars_FromPlayfab[i].craft, false);
         }     
 

@@ -94,6 +94,24 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
+	public void ACarCraftedFromTheRecommendation_FightsWithItsCatalogueGun()
+	{
+		Click("MainMenu click_Recommend");
+		Click("CarInfo click_Craft");
+		Click("MainMenu click_openWindow Cars");
+		Click("Cars/slot_1 click_ChangeCarInSlot");
+		Click("CraftStock click_Item 0");
+		Click("Canvas toBack");
+		Battle();
+		Assert.Equal("Car_4", Me.carSetup.carID);
+		Car_Sync enemy = Put(2, 0f, -30f);
+		float full = Hp(enemy).health_curr;
+		Command("key E 1");
+		EngineHost.Run(1f);
+		Assert.True(Hp(enemy).health_curr < full);
+	}
+
+	[Fact]
 	public void FiringAtABotInRange_LowersItsHealth_AndAKillCountsForThePlayer()
 	{
 		Battle();

@@ -102,6 +102,8 @@ public class GarageTests : GameTest
 		Relogin();
 		Assert.Equal("Car_4", Player.slots[1]);
 		Assert.Equal("Car_4", Player.car_curr);
+		Click("MainMenu click_openWindow Cars");
+		Assert.Equal("Пулемет", TextAt("Cars/weapon_0/txt_Name")); // its catalogue gun
 	}
 
 	[Fact]
