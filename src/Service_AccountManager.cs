@@ -435,7 +435,8 @@ public class Service_AccountManager : MonoBehaviour
 
     /// <summary>
     /// Итоги боя: деньги (и награда за уровень), опыт (и очки боя forAdd_exp), время, убийства, смерти, время использования
-    /// предметов (номер в inventory, секунды), прогресс квестов. isWin (0 поражение, 1 победа, 2 ничья) не хранится.
+    /// предметов (номер в inventory, секунды), прогресс квестов, +1 боевым ящикам (numValMax > 0).
+    /// isWin (0 поражение, 1 победа, 2 ничья): победа кладет случайный ящик каталога в пустой слот (addCrate сохраняет ящики и статистику).
     /// </summary>
     public void saveBattleStat_ForAdd(int isWin, int money, int exp, int time, int kills, int deads, List<KeyValuePair<int, int>> inventoryTime)
     {
@@ -458,7 +459,20 @@ public class Service_AccountManager : MonoBehaviour
         forAdd_SC = 0;
         forAdd_GC = 0;
 
-        savePlayerData(true, false, false, false, false, false, true, false, false, true);
+        List<Service_Editor_Crates.Service_Editor_Crates_Item> crates = Service_Editor_Crates.instance.items;
+        for (int i = 0; i < crates.Count; i++)
+        {
+            if (crates[i].numValMax > 0)
+            {
+                pd.addNumToCrate(crates[i].id, 1);
+            }
+        }
+        if (isWin == 1)
+        {
+            Service_Crates.instance.addCrate(crates[UnityEngine.Random.Range(0, crates.Count)].id, true);
+        }
+
+        savePlayerData(true, false, false, false, false, isWin != 1, isWin != 1, false, false, true);
         updateHeader();
     }
 

@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The crates (issue 5): start opening a crate from the main menu, its timer, the LootBox window and its
-/// rewards, a crate received into an empty slot, a battle crate filling up, and the draw of getCrateItems.
+/// rewards, a match filling the battle crate and a won one filling the empty slot, and the draw of getCrateItems.
 /// The new account holds Crate_1 (closed, 0.01 h) in slots 0 and 1, Crate_2 (fills in battles, 5) in slot 2,
 /// slot 3 empty.
 /// </summary>
@@ -97,28 +97,27 @@ public class CrateTests : GameTest
 	}
 
 	[Fact]
-	public void AddCratePutsANewCrateIntoAnEmptySlot()
+	public void AMatchAddsOneToTheBattleCrate_WhichOpensWhenFull_AndAWonMatchFillsTheEmptySlot()
 	{
-		Service_Crates.instance.addCrate("Crate_1", false);
-		Assert.Equal(1, Player.crates_Data[3].crateState);
+		Player.crates_Data[2].num = 4;
+		Service_AccountManager.instance.isIgnoreVersion = true;
+		Click("MainMenu click_Play");
+		Until(() => Mc != null && Mc.isBattle && Mc.myCar != null, 25f);
+		foreach (PointCapture p in ModeScene.instance.points)
+			p.isCanCheck = false;
+		Mc.pointTeam_1 = 3; // our team 1 wins
+		Mc.battleTimer = 0.01f;
+		Until(() => OpenWindow == "ResultExp", 15f);
+		Until(() => !UI_Vis_ResultExp.instance.isAnimExp, 6f);
+		Click("ResultExp click_Continue");
+		Click("ResultGame toContinue");
+		Until(() => OpenWindow == "MainMenu", 5f);
 
 		Restart();
 		Login("carol", "pw");
-		Assert.Equal("Деревянный ящик", TextAt("Box_3/state_Crate/crateName"));
-		Assert.NotNull(GameObject.Find("Box_3/state_Crate/Close"));
-	}
-
-	[Fact]
-	public void AddNumToCrateFillsTheBattleCrateUntilItCanBeOpened()
-	{
-		Player.addNumToCrate("Crate_2", 3);
-		UI_Vis_MainMenu.instance.updateCrates();
-		Assert.Equal("3/5", TextAt("Box_2/state_Crate/Fight/Fight_textProgress"));
-
-		Player.addNumToCrate("Crate_2", 2);
-		UI_Vis_MainMenu.instance.updateCrates();
-		Assert.Null(GameObject.Find("Box_2/state_Crate/Fight"));
+		Assert.Equal(5, Player.crates_Data[2].num);
 		Assert.NotNull(GameObject.Find("Box_2/state_Crate/Open"));
+		Assert.Equal(Player.crates_Data[3].crateItem.displayName, TextAt("Box_3/state_Crate/crateName"));
 	}
 
 	[Fact]
