@@ -96,11 +96,7 @@ public class BattleTests : GameTest
 	[Fact]
 	public void ACarCraftedFromTheRecommendation_FightsWithItsCatalogueGun()
 	{
-		Click("MainMenu click_Recommend");
-		Click("CarInfo click_Craft");
-		Click("MainMenu click_openWindow Cars");
-		Click("Cars/slot_1 click_ChangeCarInSlot");
-		Click("CraftStock click_Item 0");
+		SlotCar4();
 		Click("Canvas toBack");
 		Battle();
 		Assert.Equal("Car_4", Me.carSetup.carID);

@@ -100,13 +100,9 @@ public class CrateTests : GameTest
 	public void AMatchAddsOneToTheBattleCrate_WhichOpensWhenFull_AndAWonMatchFillsTheEmptySlot()
 	{
 		Player.crates_Data[2].num = 4;
-		Service_AccountManager.instance.isIgnoreVersion = true;
-		Click("MainMenu click_Play");
-		Until(() => Mc != null && Mc.isBattle && Mc.myCar != null, 25f);
-		foreach (PointCapture p in ModeScene.instance.points)
-			p.isCanCheck = false;
-		Mc.pointTeam_1 = 3; // our team 1 wins
-		Mc.battleTimer = 0.01f;
+		Play(60f);
+		ToBattle();
+		EndBattle(3, 0); // our team 1 wins
 		Until(() => OpenWindow == "ResultExp", 15f);
 		Until(() => !UI_Vis_ResultExp.instance.isAnimExp, 6f);
 		Click("ResultExp click_Continue");

@@ -88,6 +88,46 @@ public abstract class GameTest : IDisposable
 		return t != null ? t.text : null;
 	}
 
+	/// <summary>Play (main menu, or another screen's button) with a 15 s lobby and a battle of that length;
+	/// returns once the lobby is open.</summary>
+	protected static void Play(float battleSeconds, string button = "MainMenu click_Play")
+	{
+		Service_AccountManager.instance.isIgnoreVersion = true;
+		Service_Balance.instance.time_CapturePoint = battleSeconds;
+		Click(button);
+		Until(() => UI_Vis_Lobby.instance != null, 5f);
+	}
+
+	protected static void ToBattle()
+	{
+		Until(() => Mc.isBattle && Mc.myCar != null, 20f);
+	}
+
+	/// <summary>Ends the battle now with these team scores (the points stop scoring).</summary>
+	protected static void EndBattle(int team1, int team2)
+	{
+		foreach (PointCapture p in ModeScene.instance.points)
+			p.isCanCheck = false;
+		Mc.pointTeam_1 = team1;
+		Mc.pointTeam_2 = team2;
+		Mc.battleTimer = 0.01f;
+	}
+
+	// Car_4 crafted from the main menu's recommendation, then put into slot 1 from the garage.
+	protected static void CraftCar4()
+	{
+		Click("MainMenu click_Recommend");
+		Click("CarInfo click_Craft");
+	}
+
+	protected static void SlotCar4()
+	{
+		CraftCar4();
+		Click("MainMenu click_openWindow Cars");
+		Click("Cars/slot_1 click_ChangeCarInSlot");
+		Click("CraftStock click_Item 0");
+	}
+
 	public void Dispose()
 	{
 		EngineHost.Reset();

@@ -35,21 +35,6 @@ public class GarageTests : GameTest
 		return Service_Garage.instance.carCurrSetup.meshesForSkin[0].material.mainTexture.name;
 	}
 
-	// Car_4 crafted from the main menu's recommendation, then put into slot 1 from the garage.
-	static void CraftCar4()
-	{
-		Click("MainMenu click_Recommend");
-		Click("CarInfo click_Craft");
-	}
-
-	static void SlotCar4()
-	{
-		CraftCar4();
-		Click("MainMenu click_openWindow Cars");
-		Click("Cars/slot_1 click_ChangeCarInSlot");
-		Click("CraftStock click_Item 0");
-	}
-
 	// Weapon_3 crafted from the recommendation, which names it once no car has blueprints to use.
 	static void CraftWeapon3()
 	{

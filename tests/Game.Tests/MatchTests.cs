@@ -19,21 +19,6 @@ public class MatchTests : GameTest
 		Login("bob", "pw");
 	}
 
-	/// <summary>Play (main menu, or another screen's button) with a 15 s lobby and a battle of that length;
-	/// returns once the lobby is open.</summary>
-	static void Play(float battleSeconds, string button = "MainMenu click_Play")
-	{
-		Service_AccountManager.instance.isIgnoreVersion = true;
-		Service_Balance.instance.time_CapturePoint = battleSeconds;
-		Click(button);
-		Until(() => UI_Vis_Lobby.instance != null, 5f);
-	}
-
-	static void ToBattle()
-	{
-		Until(() => Mc.isBattle && Mc.myCar != null, 20f);
-	}
-
 	static int Slots(bool our)
 	{
 		int n = 0;
@@ -285,11 +270,7 @@ public class MatchTests : GameTest
 		Play(30f);
 		ToBattle();
 		Assert.Equal(1, Mc.myTeam[0]);
-		foreach (PointCapture p in ModeScene.instance.points)
-			p.isCanCheck = false;
-		Mc.pointTeam_1 = team1;
-		Mc.pointTeam_2 = team2;
-		Mc.battleTimer = 0.01f;
+		EndBattle(team1, team2);
 		Until(() => OpenWindow == "ResultWin", 1f);
 		Assert.Equal(result, Mc.resultBattle);
 		Assert.Equal(result == 1 ? 1 : 0, Mc.myStatWin);
