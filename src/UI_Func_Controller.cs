@@ -81,7 +81,7 @@ public class UI_Func_Controller : MonoBehaviour {
 		go.GetComponent<UI_Vis_Window> ().setup ();
 
 		if (!isPopup && GarageCamera.instance) {
-			GarageCamera.instance.setPos ();
+			GarageCamera.instance.setPos (name + "_" + Service_PlayerData.instance.car_curr); // the opened window: NewLevel is not in the history
 		}
 	}
 

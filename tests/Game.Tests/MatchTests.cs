@@ -165,6 +165,8 @@ public class MatchTests : GameTest
 			Assert.Equal(exp + money + points, Player.stat[3]);
 			Assert.Equal("2", TextAt("Canvas/Header/txt_Level"));
 			Assert.Equal(match == 0 ? "NewLevel" : "MainMenu", OpenWindow);
+			EngineHost.Run(0.6f);
+			Assert.Equal(GarageCamera.instance.transform.Find(OpenWindow + "_" + Service_PlayerData.instance.car_curr).position, Camera.main.transform.position);
 			Command("send NewLevel click_Continue");
 		}
 	}
