@@ -213,7 +213,8 @@ public class Car_Setup : Photon.MonoBehaviour
 					carInfo.weaponsLevel[3] = weaponInfo4.weaponLevel.ToString();
 
 				mat = meshesForSkin[0].material;
-				mat.mainTexture = Service_Editor_Skins.instance.getItem(carInfo.carSkin).skin;
+				if(Service_Editor_Skins.instance.getItem(carInfo.carSkin)!=null)
+					mat.mainTexture = Service_Editor_Skins.instance.getItem(carInfo.carSkin).skin;
 
 				for (int i = 0; i < meshesForSkin.Length; i++) 
 				{

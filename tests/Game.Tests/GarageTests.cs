@@ -396,4 +396,17 @@ public class GarageTests : GameTest
 		Click("Cars/slot_0 click_SelectCar");
 		Assert.Equal("Skin_Car_1", Car("Car_1").carSkin);
 	}
+
+	[Fact]
+	public void ACarWithNoSkinInstalledIsSetUpInTheGarageWithItsArmorAndGuns()
+	{
+		Player.addCar("Car_2", true, false); // from a crate's blueprints: no skin of its own
+		Player.addCarToSlot("Car_2", 1, false);
+		Click("MainMenu click_openWindow Cars");
+		Click("Cars/slot_1 click_SelectCar");
+		EngineHost.Frame(); // the garage car's Start
+		Car_Setup car = Service_Garage.instance.carCurrSetup;
+		Assert.Equal(Car("Car_2").Armor, car.GetComponent<Car_Health>().health_max);
+		Assert.NotEmpty(car.GetComponentsInChildren<AlteDex.F3DPlayerTurretController>());
+	}
 }
