@@ -376,7 +376,7 @@ public class Car_Health : Photon.MonoBehaviour
         if (health_curr <= 0) {
             this.isDead = true;
             health_curr = 0;
-            PhotonNetwork.RPC(photonView, "bang", PhotonTargets.AllBuffered, false, damagePlayerID_, photonView.viewID, weaponType);
+            PhotonNetwork.RPC(photonView, "bang", PhotonTargets.All, false, damagePlayerID_, photonView.viewID, weaponType);
         }
         updatePercent();
 
