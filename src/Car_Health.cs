@@ -169,7 +169,7 @@ public class Car_Health : Photon.MonoBehaviour
                 isHealForceTimer = false;
                 healParticle.gameObject.SetActive(isHealForceTimer);
 
-                if (ModeController.instance.myCar == gameObject) {
+                if (ModeController.instance && ModeController.instance.myCar == gameObject) {
                     bl_HudDamageManager.instance.AlphaHeal = 0;
                     bl_HudDamageManager.instance.NextDelayHeal = Time.time + 0.1f;
                 }
@@ -252,7 +252,7 @@ public class Car_Health : Photon.MonoBehaviour
     public void setHealForce () {
         Debug.Log("setHealForce");
         if (!photonView.isMine || isBangTimer || isHealForceTimer || (ModeController.instance && !ModeController.instance.isBattle)) return;
-        if (ModeController.instance.myCar == gameObject) {
+        if (ModeController.instance && ModeController.instance.myCar == gameObject) {
             bl_HudDamageManager.instance.AlphaHeal = 1;
             bl_HudDamageManager.instance.NextDelayHeal = Time.time + 1000000.0f;
         }
@@ -265,7 +265,7 @@ public class Car_Health : Photon.MonoBehaviour
         updatePercent();
         isHealForceTimer = true;
         healParticle.gameObject.SetActive(isHealForceTimer);
-        if (ModeController.instance.myCarSync && carSync.team != ModeController.instance.myCarSync.team) {
+        if (ModeController.instance && ModeController.instance.myCarSync && carSync.team != ModeController.instance.myCarSync.team) {
             healParticleMain.startColor = Color.red;
         }
     }
