@@ -95,6 +95,8 @@ public class RCC_PhotonNetwork : Photon.MonoBehaviour
 
     void Start()
     {
+        correctPlayerPos = myTransform.position;
+        correctPlayerRot = myTransform.rotation;
 
         Invoke("isCanSerializeTrue", 3f);
         
