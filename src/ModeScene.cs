@@ -136,9 +136,8 @@ public class ModeScene : MonoBehaviour {
 
 	public RCC_AIWaypointsContainer getPathByName(string pathName, string fromPlayer, int team, int idPath)
 	{
-		// Starts from paths[0], so a name that matches nothing returns the first path. The team
-		// and idPath fallback below runs only when paths[0] itself is null.
-		RCC_AIWaypointsContainer path = paths[0];
+		// A name that matches nothing falls back to the team and idPath path, and then to the first path.
+		RCC_AIWaypointsContainer path = null;
 		for(int i = 0; i < paths.Length; i++)
 		{
 			if(paths[i].gameObject.name == pathName)
@@ -162,7 +161,7 @@ public class ModeScene : MonoBehaviour {
 			}
 		}
 
-		return path;
+		return path != null ? path : paths[0];
 	}
 
 	public void viewKillPlayer(string playerName)
