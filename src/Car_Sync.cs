@@ -105,6 +105,8 @@ public class Car_Sync : Photon.MonoBehaviour
 					pos_prev = transform.position;
 				}else{
 					ModeController.instance.myStatDistance += Vector3.Distance(transform.position, pos_prev);
+					pos_prev = transform.position;
+					isWritePos = true;
 				}
 			}else{
 				timer += Time.deltaTime;

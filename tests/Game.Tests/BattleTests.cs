@@ -75,14 +75,16 @@ public class BattleTests : GameTest
 	// ---- the jobs ----
 
 	[Fact]
-	public void HoldingTheDriveKey_MovesThePlayersCarForward_AndSteeringTurnsIt()
+	public void HoldingTheDriveKey_MovesThePlayersCarForward_AndSteeringTurnsIt_AndTheStatsCountAllTheWayDriven()
 	{
 		Battle();
 		Vector3 start = Me.transform.position;
+		float counted = Mc.myStatDistance;
 		Command("key W 1");
 		EngineHost.Run(2f);
 		Assert.True(Me.transform.position.z - start.z > 10f, Me.transform.position.ToString());
 		Assert.Equal(start.x, Me.transform.position.x, 1);
+		Vector3 turn = Me.transform.position;
 		Command("key D 1");
 		EngineHost.Run(1f);
 		Command("key D 0");
@@ -91,6 +93,8 @@ public class BattleTests : GameTest
 		Command("key S 1");
 		EngineHost.Run(2f);
 		Assert.Equal(0f, Me.GetComponent<RCC_CarControllerV3>().speed);
+		EngineHost.Run(1.1f); // the battle stats count the distance each second
+		Assert.True(Mc.myStatDistance - counted >= Vector3.Distance(start, turn) + Vector3.Distance(turn, Me.transform.position));
 	}
 
 	[Fact]
