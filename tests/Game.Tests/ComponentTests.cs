@@ -210,6 +210,7 @@ public class ComponentTests : GameTest
 		Near(Vector3.forward, label.forward);
 		Assert.Equal(2, repl.parent.transform.childCount);
 		Near(new Vector3(3, 0, 4), repl.parent.transform.GetChild(1).position);
+		Near(Vector3.up, repl.parent.transform.GetChild(1).forward); // turned -90 degrees about x
 		Assert.Same(check.shader, bad.shader);
 		Assert.Equal("Standard", good.shader.name);
 		Assert.Equal(new Color(1f, 0.5f, 0f), picker.color);
