@@ -264,7 +264,7 @@ public class Car_Sync : Photon.MonoBehaviour
 					{
 						players.Add(ModeController.instance.players[i].gameObject);
 					}
-				isValid = ModeController.instance.players[i].team == 0;
+				isValid |= ModeController.instance.players[i].team == 0;
 			}
 		}
 		
@@ -405,7 +405,7 @@ public class Car_Sync : Photon.MonoBehaviour
         for (int i = 0; i < turretController.Count; i++)
         {
             if (turretController[i] == null)
-                turretController.RemoveAt(i);
+                turretController.RemoveAt(i--);
         }
     }
 
