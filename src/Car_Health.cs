@@ -308,7 +308,7 @@ public class Car_Health : Photon.MonoBehaviour
         }
 
         if (health_curr < health_max) {
-            health_curr += healPoint_;
+            health_curr = Mathf.Min(health_curr + healPoint_, health_max);
         } else {
             health_curr = health_max;
         }
