@@ -146,7 +146,7 @@ public class PointCapture : MonoBehaviour {
 
 		// On a neutral point that is being filled, the filling team alone adds progress and the
 		// other team alone drains it.
-		if((states[0].activeSelf) && (captureTeam != 0))
+		else if((states[0].activeSelf) && (captureTeam != 0))
 		{
 
 			if((captureTeam == 1) && (playersAsTeam[0] == 0) && (playersAsTeam[1] > 0))
