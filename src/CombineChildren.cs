@@ -37,6 +37,8 @@ public class CombineChildren : MonoBehaviour
 					// A renderer with more materials than submeshes reuses its last submesh for
 					// the extra materials.
 					instance.subMeshIndex = System.Math.Min(m, instance.mesh.subMeshCount - 1);
+					if (materials[m] == null)
+						continue;
 
 					// This groups instances by shared material. A missing key yields null, which
 					// starts a new list.
