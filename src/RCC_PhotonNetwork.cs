@@ -151,6 +151,12 @@ public class RCC_PhotonNetwork : Photon.MonoBehaviour
         isCanSerialize = true;
     }
 
+    void OnDestroy()
+    {
+        if (target)
+            Destroy(target.gameObject);
+    }
+
     /// <summary>
     /// Serialisation function.
     /// </summary>
