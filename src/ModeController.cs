@@ -191,6 +191,9 @@ public class ModeController : MonoBehaviour {
 
     PhotonNetwork.OnEventCall += this.OnEventHandler;
   }
+  void OnDestroy() {
+    PhotonNetwork.OnEventCall -= this.OnEventHandler;
+  }
   private void setupFromTemp() {
 
     for (int i = 0; i < temp_lobbyReady.Count; i++) {
