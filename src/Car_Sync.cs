@@ -105,6 +105,8 @@ public class Car_Sync : Photon.MonoBehaviour
 					pos_prev = transform.position;
 				}else{
 					ModeController.instance.myStatDistance += Vector3.Distance(transform.position, pos_prev);
+					pos_prev = transform.position;
+					isWritePos = true;
 				}
 			}else{
 				timer += Time.deltaTime;
@@ -262,7 +264,7 @@ public class Car_Sync : Photon.MonoBehaviour
 					{
 						players.Add(ModeController.instance.players[i].gameObject);
 					}
-				isValid = ModeController.instance.players[i].team == 0;
+				isValid |= ModeController.instance.players[i].team == 0;
 			}
 		}
 		
@@ -403,7 +405,7 @@ public class Car_Sync : Photon.MonoBehaviour
         for (int i = 0; i < turretController.Count; i++)
         {
             if (turretController[i] == null)
-                turretController.RemoveAt(i);
+                turretController.RemoveAt(i--);
         }
     }
 

@@ -95,6 +95,8 @@ public class RCC_PhotonNetwork : Photon.MonoBehaviour
 
     void Start()
     {
+        correctPlayerPos = myTransform.position;
+        correctPlayerRot = myTransform.rotation;
 
         Invoke("isCanSerializeTrue", 3f);
         
@@ -147,6 +149,12 @@ public class RCC_PhotonNetwork : Photon.MonoBehaviour
     private void isCanSerializeTrue()
     {
         isCanSerialize = true;
+    }
+
+    void OnDestroy()
+    {
+        if (target)
+            Destroy(target.gameObject);
     }
 
     /// <summary>
