@@ -287,7 +287,7 @@ namespace AlteDex
 
         /// <summary>
         /// This keeps isFiring in step with fxController, so Fire and Stop run once per change. A
-        /// start while already firing stops the effect instead.
+        /// start while already firing keeps the effect running.
         /// </summary>
         private void fire(bool isFire)
         {
@@ -297,10 +297,6 @@ namespace AlteDex
                 {
                     isFiring = true;
                     fxController.Fire();
-                }
-                else
-                {
-                    fire(false);
                 }
             }
             else

@@ -316,6 +316,12 @@ public class BattleTests : GameTest
 		Battle("Car_1", true, false);
 		F3DPlayerTurretController shotgun = Me.turretController.Find(t => t.ID == 2);
 		shotgun.fxController.isCanFire = true;
+		Click("FireTouchMove fireDown 2");
+		EngineHost.Run(0.3f);
+		for (int i = 0; i < 15; i++, EngineHost.Frame())
+			Assert.True(shotgun.isFiring); // held with nothing before it, it keeps firing
+		Click("FireTouchMove fireUp 2");
+		EngineHost.Run(0.3f);
 		Car_Sync enemy = Put(2, 0f, -10f);
 		EngineHost.Run(1f);
 		Assert.False(shotgun.isFiring);
