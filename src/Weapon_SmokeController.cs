@@ -114,6 +114,8 @@ public class Weapon_SmokeController : Photon.MonoBehaviour
 
         timerDestroy = 0; isTimerDestroy = true;
         smokeSpawned = Instantiate(smokePrefab, new Vector3(cont[0], cont[1], cont[2]), Quaternion.identity);
+        // Each cloud goes after its own timerMaxDestroy, also when a newer one takes smokeSpawned.
+        Destroy(smokeSpawned, timerMaxDestroy);
         // The cloud is unparented so it stays in place when the car moves on.
         smokeSpawned.transform.parent = null;
         smokeSpawned.GetComponent<Weapon_DamageZone>().myPlayer = gameObject.GetComponent<Car_Sync>();

@@ -222,10 +222,13 @@ public class BattleTests : GameTest
 		EngineHost.Run(3f);
 		Assert.InRange(Hp(enemy).health_max - Hp(enemy).health_curr, 80f, 120f);
 		Assert.Equal(Hp(mate).health_max, Hp(mate).health_curr);
-		EngineHost.Run(9.5f);
+		EngineHost.Run(6f);
+		Command("key G 1"); // reloaded: a second cloud while the first still hangs
+		Command("key G 0");
+		EngineHost.Run(3.5f);
 		Assert.NotNull(Object.FindObjectOfType<Weapon_DamageZone>());
 		EngineHost.Run(1.5f);
-		Assert.Null(Object.FindObjectOfType<Weapon_DamageZone>());
+		Assert.Single(Object.FindObjectsOfType<Weapon_DamageZone>());
 	}
 
 	[Fact]
