@@ -338,7 +338,7 @@ public class Weapon_BarrelController : Photon.MonoBehaviour
         else
         {
             for (int i = 0; i < barrelSpawnedList.Count; i++)
-                if (barrelSpawnedList[i] == barrel)
+                if (barrelSpawnedList[i] == barrel.gameObject)
                 {
                     barrelSpawnedList.RemoveAt(i);                   
                 }            

@@ -158,6 +158,7 @@ public class BattleTests : GameTest
 		Hold(enemy, new Vector3(0.5f, 0f, -54f));
 		EngineHost.Run(0.5f);
 		Assert.Null(Object.FindObjectOfType<Weapon_Barrel>());
+		Assert.Equal(0f, Me.feature_use); // no barrel placed any more
 		Assert.Equal(Hp(enemy).health_max - 300, Hp(enemy).health_curr);
 		Assert.Equal(Hp(mate).health_max, Hp(mate).health_curr);
 		Assert.Equal("Игрок " + enemy.username + " подорвался на вашей бомбе!", TextAt("GameUI/bangBarrel"));
