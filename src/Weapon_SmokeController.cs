@@ -56,7 +56,8 @@ public class Weapon_SmokeController : Photon.MonoBehaviour
             else
             {
                 isTimerSpawn = false;
-                spawnSmoke();
+                if (photonView.isMine)
+                    spawnSmoke();
             }
         }
 
@@ -123,7 +124,7 @@ public class Weapon_SmokeController : Photon.MonoBehaviour
 
     public void toAction()
     {
-        if (photonView.isMine)
+        if (photonView.isMine && !isTimerReload)
         {
             PhotonNetwork.RPC(photonView, "fireSmoke", PhotonTargets.All, false, new System.Object[] { true });
         }
