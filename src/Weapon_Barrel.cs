@@ -149,10 +149,11 @@ public class Weapon_Barrel : MonoBehaviour
         List<string> colPlayers = new List<string>();
         for (int i = 0; i < colliders.Length; i++)
         {
-            // A car with several colliders in the sphere adds its view ID once per collider, so it
-            // can be damaged more than once.
+            // A car with several colliders in the sphere adds its view ID once, so it is damaged
+            // once.
             if(colliders[i].transform.root.GetComponent<Car_Sync>() != null)
-                if(colliders[i].transform.root.GetComponent<Car_Sync>().team != myPlayer.team)
+                if(colliders[i].transform.root.GetComponent<Car_Sync>().team != myPlayer.team
+                    && !col.Contains(colliders[i].transform.root.GetComponent<Car_Sync>().photonView.viewID))
                     col.Add(colliders[i].transform.root.GetComponent<Car_Sync>().photonView.viewID);
         }
 
