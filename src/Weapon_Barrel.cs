@@ -117,13 +117,15 @@ public class Weapon_Barrel : MonoBehaviour
         if(barrelType == BarrelType.Barrel)
         {
             Cam_Shake.instance.Shake(true);
-            // myCar is null if no listed car has bangPlayerID, which throws here.
-            myCar.GetComponent<Car_Health>().setDamage(damage, bangCar, WeaponType.Ability);
+            // myCar is null if no listed car has bangPlayerID; then no car is damaged.
+            if (myCar != null)
+                myCar.GetComponent<Car_Health>().setDamage(damage, bangCar, WeaponType.Ability);
         }
 
         if(barrelType == BarrelType.Gas)
         {
-            myCar.GetComponent<Car_Health>().setDamage(true, damage, enemyPlayerID);
+            if (myCar != null)
+                myCar.GetComponent<Car_Health>().setDamage(true, damage, enemyPlayerID);
         }
 
         // Only the human owner of the barrel untracks it and sees the message; bots and remote
@@ -133,7 +135,8 @@ public class Weapon_Barrel : MonoBehaviour
                 if(myPlayer.GetComponent<Car_Setup>().isBot == false)
                 {
                     myPlayer.GetComponent<Weapon_BarrelController>().clearBarrel(this);
-                    myPlayer.GetComponent<Weapon_BarrelController>().viewMessage("" + myCar.GetComponent<Car_Sync>().username);
+                    if (myCar != null)
+                        myPlayer.GetComponent<Weapon_BarrelController>().viewMessage("" + myCar.GetComponent<Car_Sync>().username);
                 }
                         
         Destroy(gameObject);
@@ -197,7 +200,7 @@ public class Weapon_Barrel : MonoBehaviour
                     
                     // No message when nothing was hit.
                     if(colPlayers.Count > 0)
-                        myPlayer.GetComponent<Weapon_BarrelController>().viewMessage("" + userNames, false);
+                        myPlayer.GetComponent<Weapon_BarrelController>().viewMessage("" + userNames, colPlayers.Count > 1);
                 }
 
         Destroy(gameObject);
