@@ -466,7 +466,7 @@ namespace AlteDex
                     // Targets without Car_Sync or on the own team are dropped, including the
                     // network target transform when it lacks Car_Sync.
                     if (!target.GetComponent<Car_Sync>()
-                        || target.GetComponent<Car_Sync>().team == carSetup.carSync.team)
+                        || carSetup && target.GetComponent<Car_Sync>().team == carSetup.carSync.team)
                     {
                         target = null;
                     }
@@ -494,7 +494,7 @@ namespace AlteDex
                     }
                 }
 
-                if (carSetup.isBot)
+                if (carSetup && carSetup.isBot)
                 {
                     // Bots also need the turret within maxAngleTarget of its aim and a non-empty
                     // target list.
@@ -548,7 +548,7 @@ namespace AlteDex
             // Bots without control ignore the E key.
             if (!isCanControll)
             {
-                if (carSetup.isBot)
+                if (carSetup && carSetup.isBot)
                 {
                     return;
                 }
@@ -594,7 +594,7 @@ namespace AlteDex
         public Vector3 tpos;
         private void CheckForTurn()
         {
-            if (carSetup.isBot)
+            if (carSetup && carSetup.isBot)
             {
                 return;
             }
