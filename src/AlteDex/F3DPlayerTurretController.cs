@@ -104,9 +104,9 @@ namespace AlteDex
         public LayerMask layerMask_Player = 1 << 7;
         /// <summary>
         /// 63 is the bitmask for layers 0 through 5. The vehicle checks below look for layer 8, so
-        /// this mask must include it to see vehicles.
+        /// the mask adds it to see vehicles.
         /// </summary>
-        public LayerMask layerMask = 63;
+        public LayerMask layerMask = 63 | 1 << 8;
         public Transform transformTurn;
         public float timerForCheckTransformTurn;
         public bool isTimerForCheckTransformTurn;
