@@ -67,6 +67,7 @@ public class Weapon_Place : MonoBehaviour
         if (weapon != null)
         {
             Destroy(weapon);
+            weapon = null;
         }
 
         spawnWeapon();
