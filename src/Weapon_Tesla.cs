@@ -110,7 +110,10 @@ public class Weapon_Tesla : Photon.MonoBehaviour
                     }
                     else
                     {
-                        targets.Remove(targets[i]);
+                        // Its arc goes with it, so arc i still aims at target i.
+                        teslaToEnemy[i].SetActive(false);
+                        teslaToEnemy.RemoveAt(i);
+                        targets.RemoveAt(i--);
                     }
                 }
             }
