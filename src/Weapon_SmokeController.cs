@@ -56,7 +56,8 @@ public class Weapon_SmokeController : Photon.MonoBehaviour
             else
             {
                 isTimerSpawn = false;
-                spawnSmoke();
+                if (photonView.isMine)
+                    spawnSmoke();
             }
         }
 
@@ -114,6 +115,8 @@ public class Weapon_SmokeController : Photon.MonoBehaviour
 
         timerDestroy = 0; isTimerDestroy = true;
         smokeSpawned = Instantiate(smokePrefab, new Vector3(cont[0], cont[1], cont[2]), Quaternion.identity);
+        // Each cloud goes after its own timerMaxDestroy, also when a newer one takes smokeSpawned.
+        Destroy(smokeSpawned, timerMaxDestroy);
         // The cloud is unparented so it stays in place when the car moves on.
         smokeSpawned.transform.parent = null;
         smokeSpawned.GetComponent<Weapon_DamageZone>().myPlayer = gameObject.GetComponent<Car_Sync>();
@@ -121,7 +124,7 @@ public class Weapon_SmokeController : Photon.MonoBehaviour
 
     public void toAction()
     {
-        if (photonView.isMine)
+        if (photonView.isMine && !isTimerReload)
         {
             PhotonNetwork.RPC(photonView, "fireSmoke", PhotonTargets.All, false, new System.Object[] { true });
         }

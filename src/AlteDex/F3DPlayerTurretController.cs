@@ -104,9 +104,9 @@ namespace AlteDex
         public LayerMask layerMask_Player = 1 << 7;
         /// <summary>
         /// 63 is the bitmask for layers 0 through 5. The vehicle checks below look for layer 8, so
-        /// this mask must include it to see vehicles.
+        /// the mask adds it to see vehicles.
         /// </summary>
-        public LayerMask layerMask = 63;
+        public LayerMask layerMask = 63 | 1 << 8;
         public Transform transformTurn;
         public float timerForCheckTransformTurn;
         public bool isTimerForCheckTransformTurn;
@@ -287,7 +287,7 @@ namespace AlteDex
 
         /// <summary>
         /// This keeps isFiring in step with fxController, so Fire and Stop run once per change. A
-        /// start while already firing stops the effect instead.
+        /// start while already firing keeps the effect running.
         /// </summary>
         private void fire(bool isFire)
         {
@@ -297,10 +297,6 @@ namespace AlteDex
                 {
                     isFiring = true;
                     fxController.Fire();
-                }
-                else
-                {
-                    fire(false);
                 }
             }
             else
@@ -470,7 +466,7 @@ namespace AlteDex
                     // Targets without Car_Sync or on the own team are dropped, including the
                     // network target transform when it lacks Car_Sync.
                     if (!target.GetComponent<Car_Sync>()
-                        || target.GetComponent<Car_Sync>().team == carSetup.carSync.team)
+                        || carSetup && target.GetComponent<Car_Sync>().team == carSetup.carSync.team)
                     {
                         target = null;
                     }
@@ -498,7 +494,7 @@ namespace AlteDex
                     }
                 }
 
-                if (carSetup.isBot)
+                if (carSetup && carSetup.isBot)
                 {
                     // Bots also need the turret within maxAngleTarget of its aim and a non-empty
                     // target list.
@@ -552,7 +548,7 @@ namespace AlteDex
             // Bots without control ignore the E key.
             if (!isCanControll)
             {
-                if (carSetup.isBot)
+                if (carSetup && carSetup.isBot)
                 {
                     return;
                 }
@@ -598,7 +594,7 @@ namespace AlteDex
         public Vector3 tpos;
         private void CheckForTurn()
         {
-            if (carSetup.isBot)
+            if (carSetup && carSetup.isBot)
             {
                 return;
             }

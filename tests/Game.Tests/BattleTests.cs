@@ -162,6 +162,7 @@ public class BattleTests : GameTest
 		Hold(enemy, new Vector3(0.5f, 0f, -54f));
 		EngineHost.Run(0.5f);
 		Assert.Null(Object.FindObjectOfType<Weapon_Barrel>());
+		Assert.Equal(0f, Me.feature_use); // no barrel placed any more
 		Assert.Equal(Hp(enemy).health_max - 300, Hp(enemy).health_curr);
 		Assert.Equal(Hp(mate).health_max, Hp(mate).health_curr);
 		Assert.Equal("Игрок " + enemy.username + " подорвался на вашей бомбе!", TextAt("GameUI/bangBarrel"));
@@ -226,10 +227,13 @@ public class BattleTests : GameTest
 		EngineHost.Run(3f);
 		Assert.InRange(Hp(enemy).health_max - Hp(enemy).health_curr, 80f, 120f);
 		Assert.Equal(Hp(mate).health_max, Hp(mate).health_curr);
-		EngineHost.Run(9.5f);
+		EngineHost.Run(6f);
+		Command("key G 1"); // reloaded: a second cloud while the first still hangs
+		Command("key G 0");
+		EngineHost.Run(3.5f);
 		Assert.NotNull(Object.FindObjectOfType<Weapon_DamageZone>());
 		EngineHost.Run(1.5f);
-		Assert.Null(Object.FindObjectOfType<Weapon_DamageZone>());
+		Assert.Single(Object.FindObjectsOfType<Weapon_DamageZone>());
 	}
 
 	[Fact]
@@ -320,6 +324,12 @@ public class BattleTests : GameTest
 		Battle("Car_1", true, false);
 		F3DPlayerTurretController shotgun = Me.turretController.Find(t => t.ID == 2);
 		shotgun.fxController.isCanFire = true;
+		Click("FireTouchMove fireDown 2");
+		EngineHost.Run(0.3f);
+		for (int i = 0; i < 15; i++, EngineHost.Frame())
+			Assert.True(shotgun.isFiring); // held with nothing before it, it keeps firing
+		Click("FireTouchMove fireUp 2");
+		EngineHost.Run(0.3f);
 		Car_Sync enemy = Put(2, 0f, -10f);
 		EngineHost.Run(1f);
 		Assert.False(shotgun.isFiring);
