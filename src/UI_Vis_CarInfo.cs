@@ -165,7 +165,7 @@ public class UI_Vis_CarInfo : MonoBehaviour, IVisWindow {
 	/// The SC price is taken before crafted() runs; if the payment fails, nothing changes.
 	/// </summary>
 	public void click_Craft(){
-		if(!btn_craft_Can.activeSelf)
+		if(!btn_craft_Can.activeSelf || carInfo == null || !carInfo.canUpgrade())
 		{
 			viewNoBlueprints();
 			return;
@@ -197,7 +197,7 @@ public class UI_Vis_CarInfo : MonoBehaviour, IVisWindow {
     }
 
 	public void click_Upgrade(){
-		if(!btn_upgrade_Can.activeSelf)
+		if(!btn_upgrade_Can.activeSelf || !carInfo.canUpgrade())
 		{
 			viewNoBlueprints();
 			return;

@@ -194,9 +194,9 @@ public class UI_Vis_WeaponInfo : MonoBehaviour, IVisWindow {
 
 	public void click_Craft(){
 		
-		// The state of btn_craft_Can is the only gate here. When it is inactive, the no-blueprints
-		// notice shows instead.
-		if (!btn_craft_Can.activeSelf) {
+		// btn_craft_Can (always on from the main menu) and the shared blueprints gate the craft.
+		// When either falls short, the no-blueprints notice shows instead.
+		if (!btn_craft_Can.activeSelf || Service_PlayerData.instance.getWeaponCraft (itemID) < (weaponInfo != null ? weaponInfo.req_Craft : weaponItem.req_Craft)) {
 			viewNoBlueprints ();
 			return;
 		}

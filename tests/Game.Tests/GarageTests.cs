@@ -335,6 +335,21 @@ public class GarageTests : GameTest
 	}
 
 	[Fact]
+	public void AWeaponIsNotCraftedFromTheMainMenuWithoutItsBlueprints()
+	{
+		Car("Car_1").craft = 0;
+		Car("Car_4").craft = 0;
+		Click("Canvas openWindow MainMenu");
+		Click("MainMenu click_Recommend"); // Ракетница, 5 of 2 blueprints
+		Player.getWeaponByID("Weapon_3").addCraft(-4); // 1 left while its popup is open
+		Click("WeaponInfo click_Craft");
+
+		Assert.Equal(5000, Player.SC);
+		Assert.False(Player.getWeaponByID("Weapon_3").isCrafted);
+		Assert.True(Shown("WeaponInfo/window_NoBlueprints"));
+	}
+
+	[Fact]
 	public void UpgradingAWeaponUsesTheSharedBlueprintsAndSC()
 	{
 		CraftWeapon3();
@@ -366,6 +381,11 @@ public class GarageTests : GameTest
 		Assert.Contains("Улучшить <color=lime>Гром", TextAt("MainMenu/recommend/recommendText"));
 		Click("MainMenu click_Recommend");
 		Assert.True(Shown("CarInfo/btn_upgrade/btn_upgrade_Can"));
+		Click("CarInfo click_Upgrade");
+		Click("CarInfo click_Upgrade"); // 0 of 20 blueprints left
+		Assert.Equal(2, Car("Car_1").carLevel);
+		Assert.Equal(2000, Player.SC);
+		Assert.True(Shown("CarInfo/window_NoBlueprints"));
 	}
 
 	[Fact]
