@@ -38,7 +38,8 @@ public class UI_Vis_MainMenu : MonoBehaviour, IVisWindow
     }
 
     /// <summary>
-    /// The recommendation panel and the quest mark are updated only when a suggestion exists.
+    /// The recommendation panel hides when no suggestion exists; the quest mark is updated only
+    /// when one does.
     /// </summary>
     public void setup()
     {
@@ -61,6 +62,10 @@ public class UI_Vis_MainMenu : MonoBehaviour, IVisWindow
             }
 
             taskComplete.SetActive(Service_PlayerData.instance.isHasCompleteQuests());
+        }
+        else
+        {
+            recommend.SetActive(false);
         }
     }
 

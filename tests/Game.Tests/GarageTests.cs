@@ -389,6 +389,18 @@ public class GarageTests : GameTest
 	}
 
 	[Fact]
+	public void TheRecommendationHidesOnceItsLastItemIsCrafted()
+	{
+		Car("Car_1").craft = 0;
+		Player.getWeaponByID("Weapon_3").addCraft(-5);
+		Click("Canvas openWindow MainMenu");
+		CraftCar4(); // the one suggestion
+
+		Assert.Equal(3500, Player.SC);
+		Assert.False(Shown("MainMenu/recommend"));
+	}
+
+	[Fact]
 	public void ASkinPreviewsOnTheGarageCarAndStaysOnceInstalled()
 	{
 		Click("MainMenu click_openWindow Cars");
