@@ -127,18 +127,18 @@ public class Service_Crates : MonoBehaviour
 
     private void addNonGarantItem(Service_Editor_Crates.Service_Editor_Crates_Item crate, int level)
     {
-        for (int i = 0; i < numItems; i++)
+        for (int i = 0, n = numItems; i < n; i++)
         {
             rand = UnityEngine.Random.Range(0f, 110f);
-            if (rand <= crate.chance_Normal)
+            if (rand <= crate.chance_Normal && rand > crate.chance_Rare)
             {
                 tryAddItemToList(Service_Editor_CrateItems.instance.getItemByRarity(CrateItem_Rarity.Normal, level));
             }
-            if (rand <= crate.chance_Rare)
+            if (rand <= crate.chance_Rare && rand > crate.chance_Legend)
             {
                 tryAddItemToList(Service_Editor_CrateItems.instance.getItemByRarity(CrateItem_Rarity.Rare, level));
             }
-            if (rand <= crate.chance_Legend)
+            if (rand <= crate.chance_Legend && rand > crate.chance_Epic)
             {
                 tryAddItemToList(Service_Editor_CrateItems.instance.getItemByRarity(CrateItem_Rarity.Legend, level));
             }

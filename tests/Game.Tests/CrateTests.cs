@@ -139,4 +139,25 @@ public class CrateTests : GameTest
 		Assert.Equal(1, items[1].num);
 		Assert.InRange(items[2].num, 10, 20);
 	}
+
+	[Fact]
+	public void GetCrateItemsRollsOneItemOfOneRarityForEachOfItsItems()
+	{
+		Service_Editor_CrateItems.instance.items = new List<Service_Editor_CrateItems_Item>
+		{
+			new Service_Editor_CrateItems_Item { id = "SC", req_level = 100, typeReward = CrateItem_Type.SC },
+			new Service_Editor_CrateItems_Item { id = "GC", req_level = 100, typeReward = CrateItem_Type.GC },
+			new Service_Editor_CrateItems_Item { id = "Car_1", rarity = CrateItem_Rarity.Normal, typeReward = CrateItem_Type.Car },
+			new Service_Editor_CrateItems_Item { id = "Car_2", rarity = CrateItem_Rarity.Rare, typeReward = CrateItem_Type.Car },
+		};
+		Service_Editor_Crates.instance.items.Add(new Service_Editor_Crates.Service_Editor_Crates_Item
+		{
+			id = "Crate_T", numItems = 3, chance_Normal = 110, chance_Rare = 110 // every roll is rare
+		});
+
+		List<Service_Editor_CrateItems_Item> items = Service_Crates.instance.getCrateItems("Crate_T");
+
+		Assert.Equal(new[] { "Car_2" }, items.Select(i => i.id));
+		Assert.Equal(3, items[0].num);
+	}
 }
