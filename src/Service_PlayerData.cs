@@ -1229,6 +1229,7 @@ public class Service_PlayerData : MonoBehaviour
             }
         }
 
+        if (summ == -1) return string.Empty; //в истории нет машин
         return Service_Editor_Cars.instance.getCarByID(inventory[number]).DisplayName;
     }
 
@@ -1254,6 +1255,7 @@ public class Service_PlayerData : MonoBehaviour
             }
         }
 
+        if (summ == -1) return string.Empty; //в истории нет орудий
         return Service_Editor_Weapons.instance.getWeaponByID(inventory[number]).DisplayName;
     }
 }
