@@ -1016,7 +1016,7 @@ public class Service_PlayerData : MonoBehaviour
         }
         else
         {
-            craftsWeapons.Add(weaponID, 1);
+            craftsWeapons.Add(weaponID, 0);
             craftsWeapons[weaponID] += num;
         }
     }
