@@ -68,6 +68,10 @@ public class UI_Vis_Cars : MonoBehaviour, IVisWindow {
 		txt_Name.text = carItem.DisplayName;
 		txt_Level.text = "-";
 		txt_Damage.text = "-";
+		txt_progress.text = "-";
+		img_progress.fillAmount = 0;
+		progress_full.SetActive(false);
+		btn_upgrade.SetActive(false);
 		// A car the player does not own shows level 0 stats, which are the base stats.
 		txt_Armor.text = "" + Mathf.RoundToInt(carItem.armor + carItem.armor*Service_Balance.instance.improveCar_Armor * carLevel) + " ед.";
 		txt_Speed.text = Mathf.RoundToInt(carItem.speed + carItem.speed * Service_Balance.instance.improveCar_Speed * carLevel) + " км/ч";
