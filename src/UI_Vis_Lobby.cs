@@ -436,6 +436,7 @@ public class UI_Vis_Lobby : MonoBehaviour, IVisWindow
         instance.timerBattle_Max = 15;
         instance.timerBattle = 15;
         instance.isTimerBattle = true;
+        isBotSpawn = false;
     }
 
     /// <summary>
