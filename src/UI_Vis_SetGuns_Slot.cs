@@ -66,6 +66,7 @@ public class UI_Vis_SetGuns_Slot : MonoBehaviour {
             img_progress.fillAmount = (float)stock / (float)weaponInfo.req_Craft;
             progress_full.SetActive(stock >= weaponInfo.req_Craft);
             btn_Deselect.SetActive(true);
+            setState(1);
 
         } else if (Service_PlayerData.instance.carInfoCurr.weapons[numSlot] == "-") {
             setState(0);
