@@ -68,6 +68,8 @@ public class GarageCamera : MonoBehaviour {
             currRot = camera.rotation;
         }
 
+        currPos = nextPos = camera.position; // with no matching viewpoint the camera stays where it is
+        currRot = nextRot = camera.rotation;
         for(int i=0; i < cameras.Count; i++) {
             if(cameras[i].name == val) {
                 // Starts from the camera's current pose so an interrupted move does not jump; if
