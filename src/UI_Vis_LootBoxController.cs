@@ -83,7 +83,7 @@ public class UI_Vis_LootBoxController : MonoBehaviour, IVisWindow
           tapToContunie.SetActive(true);
         }
       }
-      else
+      else if (countReward == -1)
       {
         rewardPanel.SetActive(false);
         listRewardPanel.SetActive(true);
