@@ -201,9 +201,9 @@ public class UI_Vis_WeaponInfo : MonoBehaviour, IVisWindow {
 			return;
 		}
 
-		// A new copy is created at level 0. Its weaponCount replaces -1 so the getWeapon lookup
-		// below finds it.
-		if (weaponCount == -1) {
+		// A new copy is created only when its SC is there. Its weaponCount replaces -1 so the
+		// getWeapon lookup below finds it.
+		if (weaponCount == -1 && Service_PlayerData.instance.SC >= Mathf.RoundToInt (weaponItem.price_SC)) {
 			weaponInfo = Service_PlayerData.instance.addWeapon (itemID, true, true, 0);
 			weaponCount = weaponInfo.weaponCount;
 		}
