@@ -474,7 +474,7 @@ public class Service_PlayerData : MonoBehaviour
             characters.Add(item); //запоминаем персонажа, чтобы не выпал в других квестах
 
             //узнаю кол-во квеста
-            int count = Random.Range(item.count_Min, item.count_Max);
+            int count = Random.Range(item.count_Min, item.count_Max + 1);
 
 
             //добавляю квесты в дату
