@@ -474,7 +474,7 @@ public class Service_PlayerData : MonoBehaviour
             characters.Add(item); //запоминаем персонажа, чтобы не выпал в других квестах
 
             //узнаю кол-во квеста
-            int count = Random.Range(item.count_Min, item.count_Max);
+            int count = Random.Range(item.count_Min, item.count_Max + 1);
 
 
             //добавляю квесты в дату
@@ -1016,7 +1016,7 @@ public class Service_PlayerData : MonoBehaviour
         }
         else
         {
-            craftsWeapons.Add(weaponID, 1);
+            craftsWeapons.Add(weaponID, 0);
             craftsWeapons[weaponID] += num;
         }
     }
@@ -1229,6 +1229,7 @@ public class Service_PlayerData : MonoBehaviour
             }
         }
 
+        if (summ == -1) return string.Empty; //в истории нет машин
         return Service_Editor_Cars.instance.getCarByID(inventory[number]).DisplayName;
     }
 
@@ -1254,6 +1255,7 @@ public class Service_PlayerData : MonoBehaviour
             }
         }
 
+        if (summ == -1) return string.Empty; //в истории нет орудий
         return Service_Editor_Weapons.instance.getWeaponByID(inventory[number]).DisplayName;
     }
 }

@@ -194,16 +194,16 @@ public class UI_Vis_WeaponInfo : MonoBehaviour, IVisWindow {
 
 	public void click_Craft(){
 		
-		// The state of btn_craft_Can is the only gate here. When it is inactive, the no-blueprints
-		// notice shows instead.
-		if (!btn_craft_Can.activeSelf) {
+		// btn_craft_Can (always on from the main menu) and the shared blueprints gate the craft.
+		// When either falls short, the no-blueprints notice shows instead.
+		if (!btn_craft_Can.activeSelf || Service_PlayerData.instance.getWeaponCraft (itemID) < (weaponInfo != null ? weaponInfo.req_Craft : weaponItem.req_Craft)) {
 			viewNoBlueprints ();
 			return;
 		}
 
-		// A new copy is created at level 0. Its weaponCount replaces -1 so the getWeapon lookup
-		// below finds it.
-		if (weaponCount == -1) {
+		// A new copy is created only when its SC is there. Its weaponCount replaces -1 so the
+		// getWeapon lookup below finds it.
+		if (weaponCount == -1 && Service_PlayerData.instance.SC >= Mathf.RoundToInt (weaponItem.price_SC)) {
 			weaponInfo = Service_PlayerData.instance.addWeapon (itemID, true, true, 0);
 			weaponCount = weaponInfo.weaponCount;
 		}
