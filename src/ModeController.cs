@@ -189,6 +189,7 @@ public class ModeController : MonoBehaviour {
 
 
 
+    PhotonNetwork.OnEventCall -= this.OnEventHandler; // once, also when init runs again
     PhotonNetwork.OnEventCall += this.OnEventHandler;
   }
   void OnDestroy() {
