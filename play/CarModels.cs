@@ -8,7 +8,7 @@
 //   name (TextMeshPro), healParticle, Weapon_Place_1…n, and the ability's parts (tesla/tesla_1, beams/beam_1…5,
 //   barrelSpawnPoint, barrel, barrelBrake, healZone, healBurst, bumper).
 // Weapon_n: weapon (F3DTurret, F3DFXController, F3DPlayerTurretController)/turretPosNorm, weapon/1/2 (the mount)/weapon_look.
-using AlteDex;
+using Forge3D;
 using TMPro;
 using UnityEngine;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Photon;
-using AlteDex;
+using Forge3D;
 using UnityEngine.SceneManagement;
 
 public class Car_Sync : Photon.MonoBehaviour

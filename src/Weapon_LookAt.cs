@@ -7,7 +7,7 @@ using UnityEngine;
 public class Weapon_LookAt : MonoBehaviour, IUpdate {
 
     public LayerMask layerMask;
-    public AlteDex.F3DPlayerTurretController turret;
+    public Forge3D.F3DPlayerTurretController turret;
     public Transform lookObj;
 
     public Camera cam;
@@ -90,7 +90,7 @@ public class Weapon_LookAt : MonoBehaviour, IUpdate {
 
         weaponRay = gameObject.AddComponent<Weapon_Ray>();
         weaponRay.turretController = turret;
-        weaponRay.turret = turret.GetComponent<AlteDex.F3DTurret>();
+        weaponRay.turret = turret.GetComponent<Forge3D.F3DTurret>();
         weaponRay.layerMask = turret.layerMask;
         weaponRay.target = lookObj;
     }

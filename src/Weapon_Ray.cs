@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using AlteDex;
+using Forge3D;
 using UnityEngine;
 
 /// <summary>

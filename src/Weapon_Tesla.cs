@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using AlteDex;
+using Forge3D;
 
 /// <summary>
 /// Electric arc ability. A press starts a charge of timerStart_Max seconds, then arcs lock onto

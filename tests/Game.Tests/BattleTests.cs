@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using AlteDex;
+using Forge3D;
 using UnityEngine;
 using Xunit;
 

@@ -439,6 +439,6 @@ public class GarageTests : GameTest
 		EngineHost.Frame(); // the garage car's Start
 		Car_Setup car = Service_Garage.instance.carCurrSetup;
 		Assert.Equal(Car("Car_2").Armor, car.GetComponent<Car_Health>().health_max);
-		Assert.NotEmpty(car.GetComponentsInChildren<AlteDex.F3DPlayerTurretController>());
+		Assert.NotEmpty(car.GetComponentsInChildren<Forge3D.F3DPlayerTurretController>());
 	}
 }

@@ -5,7 +5,7 @@
 // Weapon_Rocket, whose hit goes through Weapon_Rocket.check.
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
 	public class F3DFXController : MonoBehaviour
 	{

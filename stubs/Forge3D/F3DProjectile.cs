@@ -4,7 +4,7 @@
 // It vanishes after its controller's range.
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
 	public class F3DProjectile : MonoBehaviour
 	{

@@ -3,7 +3,7 @@
 // MaxBeamLength: Car_Health.setDamage(damage, myParent's car, WeaponType.Ability).
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
 	public class F3DBeam : MonoBehaviour
 	{

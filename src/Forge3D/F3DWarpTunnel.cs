@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
     /// <summary>
     /// Rotates this object about its local X axis at a speed that drifts toward a new random target

@@ -1,9 +1,9 @@
-// Stand-in for the effects pack's turret (moved into the game's namespace AlteDex, with the game's
-// public targetPos). Each frame it turns its Mount toward the target it was given, at a fixed rate,
-// within HeadingLimit and ElevationLimit (degrees, min and max) measured from its own transform.
+// Stand-in for the effects pack's turret, with the game's public targetPos. Each frame it turns
+// its Mount toward the target it was given, at a fixed rate, within HeadingLimit and
+// ElevationLimit (degrees, min and max) measured from its own transform.
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
 	public class F3DTurret : MonoBehaviour
 	{

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
     /// <summary>
     /// Drives one turret on a networked car. The owning player aims at the screen centre. Bots and

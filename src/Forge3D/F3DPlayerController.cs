@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
     public class F3DPlayerController : MonoBehaviour
     {

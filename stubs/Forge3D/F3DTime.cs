@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
 	public class F3DTime : MonoBehaviour
 	{
