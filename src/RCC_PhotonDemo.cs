@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// RCC Photon demo manager. Handles vehicle spawning, scene transition etc.
 /// </summary>
-[AddComponentMenu("ValvoLor Games/Realistic Car Controller/Photon/Demo Manager")]
+[AddComponentMenu("BoneCracker Games/Realistic Car Controller/Photon/Demo Manager")]
 public class RCC_PhotonDemo : MonoBehaviour
 {
 
