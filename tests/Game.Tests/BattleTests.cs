@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// In battle (issue 7): driving, firing and kills, each ability, death and respawn through the Dead window, bots that
+/// In battle: driving, firing and kills, each ability, death and respawn through the Dead window, bots that
 /// fight; then the rules they rest on. Each test plays Level_1 with a 15 s lobby and a long battle; most then hold
 /// every bot, parked far apart (team 1 at x = 150, team 2 at x = -150), and put the cars they need before the player,
 /// who starts at (0, 0, -50) facing +z.

@@ -10,7 +10,7 @@ using UnityStandardAssets.Utility;
 using Xunit;
 
 /// <summary>
-/// The components off the menu and battle paths (issue 8): built in the game's scene where it holds them,
+/// The components off the menu and battle paths: built in the game's scene where it holds them,
 /// otherwise as the engine would create them (objects, components, inspector values), then run for frames.
 /// </summary>
 public class ComponentTests : GameTest

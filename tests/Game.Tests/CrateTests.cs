@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The crates (issue 5): start opening a crate from the main menu, its timer, the LootBox window and its
+/// The crates: start opening a crate from the main menu, its timer, the LootBox window and its
 /// rewards, a match filling the battle crate and a won one filling the empty slot, and the draw of getCrateItems.
 /// The new account holds Crate_1 (closed, 0.01 h) in slots 0 and 1, Crate_2 (fills in battles, 5) in slot 2,
 /// slot 3 empty.

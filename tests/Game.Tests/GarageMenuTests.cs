@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The menus of the garage (issue 3): main menu, profile, settings, language, daily tasks, new level,
+/// The menus of the garage: main menu, profile, settings, language, daily tasks, new level,
 /// reminders, and the window rules of UI_Func_Controller they rest on. Clicks are sent as the buttons send them.
 /// </summary>
 public class GarageMenuTests : GameTest

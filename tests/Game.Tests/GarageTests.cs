@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The garage (issue 4): car slots, stock and craft, CarInfo, upgrades, the weapon slots, the recommendation and
+/// The garage: car slots, stock and craft, CarInfo, upgrades, the weapon slots, the recommendation and
 /// skins, each from a logged-in start with the clicks the buttons send, and what it saves checked after a restart.
 /// The new account: Car_1 (10 blueprints) in slot 0 with Weapon_1/Weapon_2, slot 1 free, slot 2 for 50 GC,
 /// slot 3 from level 3; Car_4 uncrafted with 10 blueprints; Weapon_3 uncrafted with 5 blueprints (2 a craft);

@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Logging in and keeping the player's data (issue 3): the login panel of test_garage, the local accounts of
+/// Logging in and keeping the player's data: the login panel of test_garage, the local accounts of
 /// Service_AccountManager, and the garage that opens by itself after login.
 /// </summary>
 public class LoginTests : GameTest

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Matches (issue 6): Play from the garage into the lobby of Level_1/Level_2, ready and car change, the battle with
+/// Matches: Play from the garage into the lobby of Level_1/Level_2, ready and car change, the battle with
 /// its timer and points, the results with the ad bonus and what Continue saves, leaving early, squads; then the rules
 /// they rest on. The lobby and the battle are shortened through their inspector values (isIgnoreVersion: 15 s lobby;
 /// Service_Balance.time_CapturePoint).
