@@ -105,7 +105,6 @@ public class Service_PlayerData : MonoBehaviour
         //запоминаю купленные пушки
         for (int i = 0; i < weapons_FromPlayfab.Count; i++)
         {
-            Service_Editor_Weapons.Service_Editor_Weapons_Item wpn = Service_Editor_Weapons.instance.getWeaponByID(weapons_FromPlayfab[i].weaponID);
             addWeapon(weapons_FromPlayfab[i].weaponID, false, false, weapons_FromPlayfab[i].weaponCount);
             addSettingsToWeapon(weapons_FromPlayfab[i].weaponID, weapons_FromPlayfab[i].weaponCount, weapons_FromPlayfab[i].carID, weapons_FromPlayfab[i].slot, weapons_FromPlayfab[i].weaponLevel, weapons_FromPlayfab[i].craft, false);
         }
@@ -453,12 +452,12 @@ public class Service_PlayerData : MonoBehaviour
 
         // The refresh time is the current time plus 86,400,000 ms, that is 24 hours, assuming
         // timeCurrent is in milliseconds.
-        questsTime = Service_AccountManager.timeCurrent + (long)86400000; //+24 часа
+        questsTime = Service_AccountManager.timeCurrent + 86400000; //+24 часа
 
         // Result format: ">" + time + "/" followed by "id&curr&max&rewarded/" for each of 3
         // quests, then "<". Example: ">1000/q1&0&5&False/q2&0&3&False/q3&0&8&False/<".
         string questStr = ">" + questsTime + "/";
-        List<Service_Editor_Quests.Service_Editor_Quests_Item> characters = new List<Service_Editor_Quests.Service_Editor_Quests_Item>(); //персонажи, которые выбраны (чтобы не повторялись)
+        List<Service_Editor_Quests.Service_Editor_Quests_Item> pickedQuests = new List<Service_Editor_Quests.Service_Editor_Quests_Item>(); //квесты, которые выбраны (чтобы не повторялись)
         List<Quest_Info> quests = new List<Quest_Info>();
         for (int i = 0; i < 3; i++)
         {
@@ -466,12 +465,12 @@ public class Service_PlayerData : MonoBehaviour
             Service_Editor_Quests.Service_Editor_Quests_Item item = Service_Editor_Quests.instance.getRandomItem();
             // Redraws until the item is not one already chosen, so the 3 quests are always
             // distinct.
-            while (characters.Contains(item))
+            while (pickedQuests.Contains(item))
             {
                 //если повторка - выбираю еще раз
                 item = Service_Editor_Quests.instance.getRandomItem();
             }
-            characters.Add(item); //запоминаем персонажа, чтобы не выпал в других квестах
+            pickedQuests.Add(item); //запоминаем квест, чтобы не выпал в других квестах
 
             //узнаю кол-во квеста
             int count = Random.Range(item.count_Min, item.count_Max + 1);
@@ -486,7 +485,7 @@ public class Service_PlayerData : MonoBehaviour
 
 
             //сохраянем данные квестов в playfab
-            questStr = questStr + string.Empty + quest_Current.questItem.id + "&" + quest_Current.count_Curr + "&" + quest_Current.count_CurrMax + "&" + quest_Current.isWasRewarded + "/";
+            questStr = questStr + quest_Current.questItem.id + "&" + quest_Current.count_Curr + "&" + quest_Current.count_CurrMax + "&" + quest_Current.isWasRewarded + "/";
         }
 
         //конец стрингового представления квеста
@@ -698,8 +697,8 @@ public class Service_PlayerData : MonoBehaviour
         //у прежней машины слота убираю слот
         if (car_slots[slot].carID.Length > 1)
         {
-            Car_Info carFinded = getCarByID(car_slots[slot].carID);
-            carFinded.slot = -1;
+            Car_Info previousCar = getCarByID(car_slots[slot].carID);
+            previousCar.slot = -1;
         }
 
         car_slots[slot].carID = carID;
@@ -1212,8 +1211,8 @@ public class Service_PlayerData : MonoBehaviour
     /// <returns></returns>
     public string getLikeCar()
     {
-        int summ = -1; //начальное глобальное значение для сравнения
-        int number = 0; //номер переменной в массиве, имеющей наибольшую сумму
+        int latestTime = -1; //начальное глобальное значение для сравнения
+        int latestIndex = 0; //номер предмета с наибольшим inventory_time
 
         //если в истории есть предметы, ищем новый актив
         for (int i = 0; i < inventory_time.Count; i++)
@@ -1221,16 +1220,16 @@ public class Service_PlayerData : MonoBehaviour
           
             if (Service_Editor_Cars.instance.getCarByID(inventory[i]) != null)
             {
-                if (inventory_time[i] > summ)
+                if (inventory_time[i] > latestTime)
                 {
-                    summ = inventory_time[i];
-                    number = i;
+                    latestTime = inventory_time[i];
+                    latestIndex = i;
                 }
             }
         }
 
-        if (summ == -1) return string.Empty; //в истории нет машин
-        return Service_Editor_Cars.instance.getCarByID(inventory[number]).DisplayName;
+        if (latestTime == -1) return string.Empty; //в истории нет машин
+        return Service_Editor_Cars.instance.getCarByID(inventory[latestIndex]).DisplayName;
     }
 
     /// <summary>
@@ -1238,8 +1237,8 @@ public class Service_PlayerData : MonoBehaviour
     /// </summary>
     public string getLikeWeapon()
     {
-        int summ = -1; //начальное глобальное значение для сравнения
-        int number = 0; //номер переменной в массиве, имеющей наибольшую сумму
+        int latestTime = -1; //начальное глобальное значение для сравнения
+        int latestIndex = 0; //номер предмета с наибольшим inventory_time
 
         //если в истории есть предметы, ищем новый актив
         for (int i = 0; i < inventory_time.Count; i++)
@@ -1247,16 +1246,16 @@ public class Service_PlayerData : MonoBehaviour
 
             if (Service_Editor_Weapons.instance.getWeaponByID(inventory[i]) != null)
             {
-                if (inventory_time[i] > summ)
+                if (inventory_time[i] > latestTime)
                 {
-                    summ = inventory_time[i];
-                    number = i;
+                    latestTime = inventory_time[i];
+                    latestIndex = i;
                 }
             }
         }
 
-        if (summ == -1) return string.Empty; //в истории нет орудий
-        return Service_Editor_Weapons.instance.getWeaponByID(inventory[number]).DisplayName;
+        if (latestTime == -1) return string.Empty; //в истории нет орудий
+        return Service_Editor_Weapons.instance.getWeaponByID(inventory[latestIndex]).DisplayName;
     }
 }
 
