@@ -7,7 +7,7 @@ public class CameraVar : MonoBehaviour
 
     [Header("Filter TV Camera")]
     public FxPro fxPro;
-    float distFog;
+    float fogStrength;
     Color colorFog;
     public bool isToxic;
 
@@ -213,7 +213,7 @@ public class CameraVar : MonoBehaviour
         {
             fxPro.gameObject.SetActive(false);
             // The current fog is saved before it is changed, so StopToxin can put it back.
-            distFog = fxPro.FogStrength;
+            fogStrength = fxPro.FogStrength;
             colorFog = fxPro.FogTint;
             fxPro.ColorEffectsEnabled = true;
             fxPro.FogStrength = 0.5f;
@@ -225,7 +225,7 @@ public class CameraVar : MonoBehaviour
 
     public void StopToxin()
     {
-        // This does nothing unless StartToxin ran first, so distFog and colorFog always hold saved
+        // This does nothing unless StartToxin ran first, so fogStrength and colorFog always hold saved
         // values here.
         if (!isToxic)
             return;
@@ -234,7 +234,7 @@ public class CameraVar : MonoBehaviour
         {
             fxPro.gameObject.SetActive(false);
             fxPro.ColorEffectsEnabled = true;
-            fxPro.FogStrength = distFog;
+            fxPro.FogStrength = fogStrength;
             fxPro.FogTint = colorFog;
             fxPro.ChromaticAberration = false;
             fxPro.gameObject.SetActive(true);
