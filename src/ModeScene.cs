@@ -37,7 +37,6 @@ public class ModeScene : MonoBehaviour {
 	/// </summary>
 	public Material getFreeMaterial()
 	{
-		Material mat = null;
 		for(int i = 0; i < skinMaterials.Length; i++)
 		{
 			if(skinMaterials[i].mainTexture == null)
@@ -46,7 +45,7 @@ public class ModeScene : MonoBehaviour {
 			}
 		}
 
-		return mat;
+		return null;
 	}
 
 	/// <summary>
