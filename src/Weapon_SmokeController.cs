@@ -102,19 +102,19 @@ public class Weapon_SmokeController : Photon.MonoBehaviour
 
     public void spawnSmoke()
     {
-        float[] contParth = { transform.position.x, transform.position.y, transform.position.z };
+        float[] position = { transform.position.x, transform.position.y, transform.position.z };
         // The position is sent as three floats so every client places the smoke at the same point.
-        PhotonNetwork.RPC(photonView, "spawnSmokeRPC", PhotonTargets.All, false, new System.Object[] { contParth });
+        PhotonNetwork.RPC(photonView, "spawnSmokeRPC", PhotonTargets.All, false, new System.Object[] { position });
     }
 
     [PunRPC]
-    public void spawnSmokeRPC(float[] cont)
+    public void spawnSmokeRPC(float[] position)
     {
         // Needs x, y and z. A null or shorter payload is ignored.
-        if (cont == null || cont.Length < 3) return;
+        if (position == null || position.Length < 3) return;
 
         timerDestroy = 0; isTimerDestroy = true;
-        smokeSpawned = Instantiate(smokePrefab, new Vector3(cont[0], cont[1], cont[2]), Quaternion.identity);
+        smokeSpawned = Instantiate(smokePrefab, new Vector3(position[0], position[1], position[2]), Quaternion.identity);
         // Each cloud goes after its own timerMaxDestroy, also when a newer one takes smokeSpawned.
         Destroy(smokeSpawned, timerMaxDestroy);
         // The cloud is unparented so it stays in place when the car moves on.
