@@ -54,7 +54,7 @@ public class WinState : MonoBehaviour {
 		{
 			if(Service_DataPrefabs.instance.getCarByName(ModeController.instance.playersAllData[i][0]) != null)
 			{
-				GameObject go = Instantiate(Service_DataPrefabs.instance.getCarByName(ModeController.instance.playersAllData[i][0]), Vector3.zero, Quaternion.identity, places[i]) as GameObject;
+				GameObject go = Instantiate(Service_DataPrefabs.instance.getCarByName(ModeController.instance.playersAllData[i][0]), Vector3.zero, Quaternion.identity, places[i]);
 				// Network components are removed so the podium copies stay local to this client.
 				Destroy(go.GetComponent<RCC_PhotonNetwork>());
 				Destroy(go.GetComponent<PhotonRigidbodyView>());
