@@ -217,7 +217,7 @@ public class ModeController : MonoBehaviour {
     carData += "" + myCar.GetComponent<PhotonView>().viewID;
     carData += "&" + "false"; //isBot
 
-    carData += "&" + checkUsername(Service_PlayerData.instance.displayName);   //username
+    carData += "&" + stripSeparators(Service_PlayerData.instance.displayName);   //username
     carData += "&" + Service_PlayerData.instance.playerLevel;
 
     carData += "/" + Service_PlayerData.instance.carInfoCurr.carID;            //car_idCar
@@ -378,15 +378,15 @@ public class ModeController : MonoBehaviour {
     carData += "" + bot_ID;
     carData += "&" + "true"; //isBot
     getRandomNick();
-    string name = namePlayer_temp;
-    carData += "&" + checkUsername(name);   //username
+    string botName = namePlayer_temp;
+    carData += "&" + stripSeparators(botName);   //username
     playersData.Add(new string[] { "bot_" + count_bots, "" + team_ });
     modeScene.hud.setupPlayers(playersData);
 
 
 
-    string playerAva = "" + UnityEngine.Mathf.RoundToInt(Service_AccountManager.GetRandom(10));
-    carData += "&" + playerAva; //playerLvl
+    string botLevel = "" + UnityEngine.Mathf.RoundToInt(Service_AccountManager.GetRandom(10));
+    carData += "&" + botLevel; //playerLvl
     Service_Editor_Cars.Service_Editor_Cars_Item randCar = getCarForBot();
     botsCars.Add(randCar);
     carData += "/" + randCar.ItemId;                                                   //car_idCar
@@ -416,7 +416,7 @@ public class ModeController : MonoBehaviour {
     GameObject carGO = PhotonNetwork.InstantiateSceneObject(randCar.ItemId, spawnPoint.position, spawnPoint.rotation, 0, null);
     carGO.GetComponent<Car_Setup>().setup(carData);
     carGO.GetComponent<Car_Sync>().setTeam(team_);
-    carGO.GetComponent<Car_Sync>().username = name;
+    carGO.GetComponent<Car_Sync>().username = botName;
     carGO.GetComponent<Car_Health>().setStartPos(spawnPoint);
 
     carGO.GetComponent<AI_Car>().carType = randCar.carType;
@@ -427,7 +427,7 @@ public class ModeController : MonoBehaviour {
 
 
 
-    string[] data_ = new string[7] { bot_ID, name, playerAva, "Ava_0", randCar.ItemId, "" + team_, carData };
+    string[] data_ = new string[7] { bot_ID, botName, botLevel, "Ava_0", randCar.ItemId, "" + team_, carData };
 
     PhotonNetwork.RaiseEvent(eventCode_addBotToLobby, data_, true, eventOptions_cached);
   }
@@ -471,8 +471,6 @@ public class ModeController : MonoBehaviour {
   }
 
   private Service_Editor_Cars.Service_Editor_Cars_Item getCarForBot() {
-    Service_Editor_Cars.Service_Editor_Cars_Item randCar = null;
-
     string carTypeBot = "";
     //storm tank medic
     List<Service_Editor_Cars.Service_Editor_Cars_Item> allCarsInBattle = new List<Service_Editor_Cars.Service_Editor_Cars_Item>();
@@ -528,14 +526,13 @@ public class ModeController : MonoBehaviour {
     }
 
     float dv = Service_AccountManager.GetRandom(1000);
-    int[] int1 = new int[] { 0, 5 };
-    randCar = Service_Editor_Cars.instance.getRandomCarByTypeAndLevel(carTypeBot, int1);
-    return randCar;
+    int[] levelRange = new int[] { 0, 5 };
+    return Service_Editor_Cars.instance.getRandomCarByTypeAndLevel(carTypeBot, levelRange);
   }
   private string getWeaponForBot(int weaponType) {
     float dv = Service_AccountManager.GetRandom(1000);
-    int[] int1 = new int[] { 0, 5 };
-    Service_Editor_Weapons.Service_Editor_Weapons_Item randWeapon = Service_Editor_Weapons.instance.getRandomWeaponByTypeAndLevel(weaponType, int1);
+    int[] levelRange = new int[] { 0, 5 };
+    Service_Editor_Weapons.Service_Editor_Weapons_Item randWeapon = Service_Editor_Weapons.instance.getRandomWeaponByTypeAndLevel(weaponType, levelRange);
     return randWeapon.ItemId;
   }
 
@@ -640,15 +637,15 @@ public class ModeController : MonoBehaviour {
         break;
       case 13:
         if (isBattle) {
-          int[] pp = (content as int[]);
-          int[] pp_ = new int[2];
+          int[] pointPlayers = (content as int[]);
+          int[] ourFirst = new int[2];
           if (myTeam[0] == 1) {
-            pp_ = pp;
+            ourFirst = pointPlayers;
           } else {
-            pp_[0] = pp[1];
-            pp_[1] = pp[0];
+            ourFirst[0] = pointPlayers[1];
+            ourFirst[1] = pointPlayers[0];
           }
-          ModeScene.instance.hud.setCountPlayersInPoint(pp_);
+          ModeScene.instance.hud.setCountPlayersInPoint(ourFirst);
 
         }
         break;
@@ -664,8 +661,8 @@ public class ModeController : MonoBehaviour {
         updatePlayerInfo(playerInfoContainer[0], int.Parse(playerInfoContainer[1]), int.Parse(playerInfoContainer[2]), int.Parse(playerInfoContainer[3]), int.Parse(playerInfoContainer[4]));
         break;
       case 16:
-        PhotonPlayer newPlayer = PhotonPlayer.Find(senderId);
-        if (newPlayer != PhotonNetwork.player) {
+        PhotonPlayer sender = PhotonPlayer.Find(senderId);
+        if (sender != PhotonNetwork.player) {
           int[] contAddInfo = (content as int[]);
           playerInTeam_1 = contAddInfo[0];
           playerInTeam_2 = contAddInfo[1];
@@ -674,10 +671,10 @@ public class ModeController : MonoBehaviour {
         break;
       case 17:
         string[] bangBarrelContainer = (content as string[]);
-        GameObject[] gasolinBarrels = GameObject.FindGameObjectsWithTag("Barrel");
-        for (int i = 0; i < gasolinBarrels.Length; i++) {
-          if (gasolinBarrels[i].GetComponent<Weapon_Barrel>().barrelID == bangBarrelContainer[0]) {
-            gasolinBarrels[i].GetComponent<Weapon_Barrel>().bang(int.Parse(bangBarrelContainer[1]));
+        GameObject[] barrels = GameObject.FindGameObjectsWithTag("Barrel");
+        for (int i = 0; i < barrels.Length; i++) {
+          if (barrels[i].GetComponent<Weapon_Barrel>().barrelID == bangBarrelContainer[0]) {
+            barrels[i].GetComponent<Weapon_Barrel>().bang(int.Parse(bangBarrelContainer[1]));
           }
         }
         break;
@@ -695,10 +692,9 @@ public class ModeController : MonoBehaviour {
     PhotonNetwork.RaiseEvent(eventCode_capturePoint, data, true, eventOptions);
   }
   void setPointCapture(string idPoint, int team_) {
-    int capture_team = team_;
     for (int i = 0; i < modeScene.points.Length; i++) {
       if ("" + modeScene.points[i].idPoint == idPoint) {
-        modeScene.points[i].setState(capture_team);
+        modeScene.points[i].setState(team_);
         sendCapturedPointToBots(idPoint, team_);
       }
     }
@@ -723,10 +719,10 @@ public class ModeController : MonoBehaviour {
     PhotonNetwork.RaiseEvent(eventCode_capturePoint_Val, data, true, eventOptions);
   }
   void setPointCaptureVal(string idPoint, string val, string team_) {
-    int team__ = int.Parse(team_);
+    int teamNum = int.Parse(team_);
     for (int i = 0; i < modeScene.points.Length; i++) {
       if ("" + modeScene.points[i].idPoint == idPoint) {
-        modeScene.points[i].setVal(int.Parse(val), team__);
+        modeScene.points[i].setVal(int.Parse(val), teamNum);
         modeScene.hud.updatePoint(modeScene.points[i].idPoint, modeScene.points[i].captureTeam, modeScene.points[i].captureVal / modeScene.points[i].captureVal_Max);
       }
     }
@@ -901,7 +897,6 @@ public class ModeController : MonoBehaviour {
       if (carsGO[i] != null) {
         carsGO[i].GetComponent<Car_Setup>().disablePlayer();
 
-        Car_Sync cs = carsGO[i].GetComponent<Car_Sync>();
         carsGO[i].SetActive(false);
       }
     }
@@ -938,9 +933,8 @@ public class ModeController : MonoBehaviour {
 
   public void sendCar(bool isIncrementPlayer = true) {
     string carData = ">";
-    carData += "" + "";
     carData += "&" + "false"; //isBot
-    carData += "&" + checkUsername(Service_PlayerData.instance.displayName);   //username
+    carData += "&" + stripSeparators(Service_PlayerData.instance.displayName);   //username
     carData += "&" + Service_PlayerData.instance.playerLevel;
     carData += "/" + Service_PlayerData.instance.carInfoCurr.carID;            //car_idCar
     carData += "&" + Service_PlayerData.instance.carInfoCurr.carLevel;         //car_lvl
@@ -1013,9 +1007,8 @@ public class ModeController : MonoBehaviour {
       }
     }
   }
-  private string checkUsername(string username) {
+  private string stripSeparators(string username) {
     string tempUserName = "";
-    ArrayList arrTempUserName = new ArrayList();
     char[] charUserName = username.ToCharArray();
     for (int i = 0; i < charUserName.Length; i++) {
       if (charUserName[i] == '>' || charUserName[i] == '<' || charUserName[i] == '&' || charUserName[i] == '/') {
