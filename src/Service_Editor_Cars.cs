@@ -23,11 +23,11 @@ public class Service_Editor_Cars : MonoBehaviour {
 		DontDestroyOnLoad(this.gameObject);
 	}
 
-	public Service_Editor_Cars_Item getCarByID(string carName)
+	public Service_Editor_Cars_Item getCarByID(string carID)
 	{
 		for(int i = 0; i < items.Count; i++)
 		{
-			if(items[i].ItemId == carName)
+			if(items[i].ItemId == carID)
 			{
 				return items[i];
 			}
@@ -52,22 +52,22 @@ public class Service_Editor_Cars : MonoBehaviour {
 	/// The level range excludes the lower bound and includes the upper one. For example, {2, 5}
 	/// accepts req_Level 3, 4 and 5.
 	/// </summary>
-	public Service_Editor_Cars_Item getRandomCarByTypeAndLevel(string carType, int[] level)
+	public Service_Editor_Cars_Item getRandomCarByTypeAndLevel(string carType, int[] levelRange)
 	{
 		List<Service_Editor_Cars_Item> carsAsTypeLevel = new List<Service_Editor_Cars_Item>();
 		for(int i = 0; i < items.Count; i++)
 		{
-			if((items[i].carType == carType) && (items[i].req_Level > level[0]) && (items[i].req_Level <= level[1]))
+			if((items[i].carType == carType) && (items[i].req_Level > levelRange[0]) && (items[i].req_Level <= levelRange[1]))
 			{
 				carsAsTypeLevel.Add(items[i]);
 			}
 		}
-		int ID = Mathf.RoundToInt(Service_AccountManager.GetRandom(carsAsTypeLevel.Count-1));
+		int index = Mathf.RoundToInt(Service_AccountManager.GetRandom(carsAsTypeLevel.Count-1));
 		// An empty match list makes Count-1 equal -1, so no index passes this check and the result
 		// is "Car_5".
-		if((ID >= 0) && (ID <= (carsAsTypeLevel.Count-1)))
+		if((index >= 0) && (index <= (carsAsTypeLevel.Count-1)))
 		{
-			return carsAsTypeLevel[ID];
+			return carsAsTypeLevel[index];
 		}
 		else
 		{
