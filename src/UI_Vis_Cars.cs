@@ -86,7 +86,7 @@ public class UI_Vis_Cars : MonoBehaviour, IVisWindow {
 			int craftCurrent = Service_PlayerData.instance.getCarCraft(carItem.ItemId);
 				txt_progress.text = "" + craftCurrent + "/" + carInfo.req_Craft;
 				// Clamped to 1 so that extra blueprints do not overfill the bar.
-				img_progress.fillAmount = (float)craftCurrent/(float)carInfo.req_Craft;
+				img_progress.fillAmount = (float)craftCurrent/carInfo.req_Craft;
 				if (img_progress.fillAmount > 1)
 				{
 					img_progress.fillAmount = 1;
