@@ -21,7 +21,7 @@ public class UI_Vis_LootBoxController : MonoBehaviour, IVisWindow
   private List<Service_Editor_CrateItems_Item> items;
   bool openedCrate;
   int countReward = 5;
-  GameObject r;
+  GameObject shownReward;
   void Start()
   {
    
@@ -65,13 +65,13 @@ public class UI_Vis_LootBoxController : MonoBehaviour, IVisWindow
       // tap switches to the list.
       countReward--;
       // Only the latest single reward stays on screen.
-      if (r)
-        Destroy(r);
+      if (shownReward)
+        Destroy(shownReward);
 
       if (countReward > -1)
       {
-        r = Instantiate(oneReward, rewardPanel.transform);
-        r.GetComponent<UI_Vis_CrateRewardOne>().setup(items[countReward]);
+        shownReward = Instantiate(oneReward, rewardPanel.transform);
+        shownReward.GetComponent<UI_Vis_CrateRewardOne>().setup(items[countReward]);
 
         // Zero means the last reward, so the crate gets the final flag and the prompt changes to
         // continue.
@@ -98,8 +98,8 @@ public class UI_Vis_LootBoxController : MonoBehaviour, IVisWindow
     // Reverse order matches the order in which the rewards were revealed.
     for (int i = items.Count - 1; i >= 0; i--)
     {
-      GameObject r = Instantiate(oneRewardFromList, content.transform);
-      r.GetComponent<UI_Vis_CrateRewardList>().setup(items[i]);
+      GameObject listItem = Instantiate(oneRewardFromList, content.transform);
+      listItem.GetComponent<UI_Vis_CrateRewardList>().setup(items[i]);
     }
   }
   public void Close()
