@@ -181,8 +181,6 @@ public class UI_Vis_MainMenu : MonoBehaviour, IVisWindow
     /// </summary>
     public bool checkRecommend()
     {
-        bool hasRecommend = false;
-
         List<string[]> availableCars = new List<string[]>();
         List<string[]> upCars = new List<string[]>();
         List<string[]> availableWeapons = new List<string[]>();
@@ -228,7 +226,7 @@ public class UI_Vis_MainMenu : MonoBehaviour, IVisWindow
         {
             // Random.Range with int bounds excludes the upper one, so the index always stays
             // inside the list.
-            recItemView = availableCars[Mathf.RoundToInt(Random.Range(0, availableCars.Count))];
+            recItemView = availableCars[Random.Range(0, availableCars.Count)];
             recItemView[0] = "car";
 
             return true;
@@ -237,7 +235,7 @@ public class UI_Vis_MainMenu : MonoBehaviour, IVisWindow
         {
             if (upCars.Count > 0)
             {
-                recItemView = upCars[Mathf.RoundToInt(Random.Range(0, upCars.Count))];
+                recItemView = upCars[Random.Range(0, upCars.Count)];
                 recItemView[0] = "carCraft";
 
                 return true;
@@ -246,7 +244,7 @@ public class UI_Vis_MainMenu : MonoBehaviour, IVisWindow
             {
                 if (availableWeapons.Count > 0)
                 {
-                    recItemView = availableWeapons[Mathf.RoundToInt(Random.Range(0, availableWeapons.Count))];
+                    recItemView = availableWeapons[Random.Range(0, availableWeapons.Count)];
                     recItemView[0] = "weapon";
 
                     return true;
@@ -255,7 +253,7 @@ public class UI_Vis_MainMenu : MonoBehaviour, IVisWindow
                 {
                     if (upWeapons.Count > 0)
                     {
-                        recItemView = upWeapons[Mathf.RoundToInt(Random.Range(0, upWeapons.Count))];
+                        recItemView = upWeapons[Random.Range(0, upWeapons.Count)];
                         recItemView[0] = "weaponCraft";
 
                         return true;
@@ -266,7 +264,7 @@ public class UI_Vis_MainMenu : MonoBehaviour, IVisWindow
 
         // Reached only when every group is empty, so the result is false and recItemView stays as
         // before.
-        return hasRecommend;
+        return false;
     }
     #endregion
 }
