@@ -76,8 +76,8 @@ public class UI_Vis_ResultGame : MonoBehaviour, IVisWindow {
 
 		private float reward;
 
-		private int t_1;
-		private int t_2;
+		private int ourCount;
+		private int enemyCount;
 
 		private int state; // 1 - player	2 - our	3 - enemy
 
@@ -283,7 +283,7 @@ public class UI_Vis_ResultGame : MonoBehaviour, IVisWindow {
 		/// Players beyond the panel count are counted but not shown.
 		/// </summary>
 		private void setupCommandStat () {
-				t_1 = 0;	t_2 = 0;
+				ourCount = 0;	enemyCount = 0;
 				for (int i = 0; i < panels_our.Length; i++) {
 						panels_our[i].SetActive (false);
 				}
@@ -294,24 +294,24 @@ public class UI_Vis_ResultGame : MonoBehaviour, IVisWindow {
 				for (int i = 0; i < ModeController.instance.playersInfo.Count; i++) {
 				
 						if(ModeController.instance.playersInfo[i].team == ModeController.instance.myTeam[0]){
-								if (t_1 < panels_our.Length) {
-										panels_our [t_1].SetActive (true);
-										our_playerName[t_1].text = ModeController.instance.playersInfo[i].username;
-										our_kills[t_1].text = "" + ModeController.instance.playersInfo[i].kills;
-										our_deads[t_1].text = "" + ModeController.instance.playersInfo[i].deads;
+								if (ourCount < panels_our.Length) {
+										panels_our [ourCount].SetActive (true);
+										our_playerName[ourCount].text = ModeController.instance.playersInfo[i].username;
+										our_kills[ourCount].text = "" + ModeController.instance.playersInfo[i].kills;
+										our_deads[ourCount].text = "" + ModeController.instance.playersInfo[i].deads;
 								}
-								t_1++;
+								ourCount++;
 						}else{
-								if (t_2 < panels_enemies.Length) {
-										panels_enemies [t_2].SetActive (true);
-										enemy_playerName[t_2].text = ModeController.instance.playersInfo[i].username;
-										enemy_kills[t_2].text = "" + ModeController.instance.playersInfo[i].kills;
-										enemy_deads[t_2].text = "" + ModeController.instance.playersInfo[i].deads;
+								if (enemyCount < panels_enemies.Length) {
+										panels_enemies [enemyCount].SetActive (true);
+										enemy_playerName[enemyCount].text = ModeController.instance.playersInfo[i].username;
+										enemy_kills[enemyCount].text = "" + ModeController.instance.playersInfo[i].kills;
+										enemy_deads[enemyCount].text = "" + ModeController.instance.playersInfo[i].deads;
 								}
-								t_2++;
+								enemyCount++;
 						}
 				}
-				t_1 = 0;	t_2 = 0;
+				ourCount = 0;	enemyCount = 0;
 		}	
 
 	#endregion
