@@ -68,7 +68,7 @@ public class Weapon_Bumper : MonoBehaviour
                                     r.AddExplosionForce(force, transform.position, forceR);                                
 
                             if (pv != null)
-                                if (pv.photonView.isMine == true)
+                                if (pv.isMine == true)
                                     if (r != null)
                                         if(cH != null)
                                             if (r != myR)
