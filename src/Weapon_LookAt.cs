@@ -18,7 +18,7 @@ public class Weapon_LookAt : MonoBehaviour, IUpdate {
     public Quaternion rotation;
 
     public bool isRemote;
-    bool isControll;
+    bool isMine;
     public bool isCanLook;
     float timerUpdate;
 
@@ -30,8 +30,8 @@ public class Weapon_LookAt : MonoBehaviour, IUpdate {
     private void Awake()
     {
         // Aim target object; it is kept in temp so that clear() can destroy it.
-        GameObject g = new GameObject();
-        g.name = "target_lookat";
+        GameObject lookTarget = new GameObject();
+        lookTarget.name = "target_lookat";
 
         if (ModeController.instance != null)
         {
@@ -46,9 +46,9 @@ public class Weapon_LookAt : MonoBehaviour, IUpdate {
             // With no camera, ray stays at its default value and this cast is still made.
             if (Physics.Raycast(ray, out hit, 2000f, layerMask))
             {
-                g.transform.position = hit.point;
+                lookTarget.transform.position = hit.point;
 
-                lookPos = g.transform.position - transform.position;
+                lookPos = lookTarget.transform.position - transform.position;
                 // Zeroing y keeps the turn horizontal.
                 lookPos.y = 0;
                 rotation = Quaternion.LookRotation(lookPos);
@@ -57,16 +57,16 @@ public class Weapon_LookAt : MonoBehaviour, IUpdate {
 
         }
 
-        temp.Add(g);
-        lookObj = g.transform;
+        temp.Add(lookTarget);
+        lookObj = lookTarget.transform;
 
         // If nothing was hit, the target sits at the origin and the turret faces it.
-        lookPos = g.transform.position - transform.position;
+        lookPos = lookTarget.transform.position - transform.position;
         lookPos.y = 0;
         rotation = Quaternion.LookRotation(lookPos);
         transform.rotation = rotation;
 
-        // Setup waits one second, so isControll and weaponRay stay unset until then.
+        // Setup waits one second, so isMine and weaponRay stay unset until then.
         Invoke("init", 1f);
     }
 
@@ -86,7 +86,7 @@ public class Weapon_LookAt : MonoBehaviour, IUpdate {
             if (ModeController.instance.isEndBattle == true)
                 return;
 
-        isControll = transform.root.root.GetComponent<Car_Sync>().photonView.isMine;
+        isMine = transform.root.root.GetComponent<Car_Sync>().photonView.isMine;
 
         weaponRay = gameObject.AddComponent<Weapon_Ray>();
         weaponRay.turretController = turret;
@@ -113,7 +113,7 @@ public class Weapon_LookAt : MonoBehaviour, IUpdate {
         if (turret == null)
             return;
 
-        if (isControll == false)
+        if (isMine == false)
             return;
 
         if (isCanLook == false)
