@@ -119,8 +119,8 @@ public class Weapon_Ray : MonoBehaviour {
                 }
             }
 
-            target.position = enemySelect.transform.position;
-            turretController.target = enemySelect.transform;
+            target.position = enemySelect.position;
+            turretController.target = enemySelect;
             turretController.turret.SetNewTarget(target.position);
 
             Debug.DrawRay(myT.position, target.position - myT.position, Color.green);
