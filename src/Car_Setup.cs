@@ -170,7 +170,7 @@ public class Car_Setup : Photon.MonoBehaviour
 	void tryAddStatInventoryTime(int itemID)
 	{
 		KeyValuePair<int,int> data = new KeyValuePair<int, int>(itemID, 1);
-		bool isCheck = false;
+		bool isFound = false;
 		if(ModeController.instance.myStatInventoryTime == null)
 			ModeController.instance.myStatInventoryTime = new List<KeyValuePair<int, int>>();
 
@@ -179,10 +179,10 @@ public class Car_Setup : Photon.MonoBehaviour
 			if(ModeController.instance.myStatInventoryTime[i].Key == itemID){
 				data = new KeyValuePair<int, int>(itemID,ModeController.instance.myStatInventoryTime[i].Value+1);
 				ModeController.instance.myStatInventoryTime[i] = data;
-				isCheck = true;
+				isFound = true;
 			}
 		}
-		if(!isCheck)
+		if(!isFound)
 			ModeController.instance.myStatInventoryTime.Add(data);
 	}
 
@@ -246,21 +246,17 @@ public class Car_Setup : Photon.MonoBehaviour
 
     public void setupBot()
     {
-        RCC_CarControllerV3 carController_ = GetComponent<RCC_CarControllerV3>();
     }
 
 
 	public List<string[]> rasparseData(string data_){
 		List<string[]> dataList = new List<string[]>();
 
-		List<string> data_List = new List<string>();
-
 		int itemNumber = 0;
 		int categoryNumber = 0;
 		string carDataStr = string.Empty;
 		string temp = string.Empty;
 
-		ArrayList arrData = new ArrayList();
 		char[] arrChar = data_.ToCharArray();
 		string[] dataValue = null;
 		for (int i = 0; i < arrChar.Length; i++) 
