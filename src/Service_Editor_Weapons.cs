@@ -26,11 +26,11 @@ public class Service_Editor_Weapons : MonoBehaviour
         items.Sort();
     }
 
-    public Service_Editor_Weapons_Item getWeaponByID(string weaponName)
+    public Service_Editor_Weapons_Item getWeaponByID(string weaponID)
     {
         for (int i = 0; i < items.Count; i++)
         {
-            if (items[i].ItemId == weaponName)
+            if (items[i].ItemId == weaponID)
             {
                 return items[i];
             }
