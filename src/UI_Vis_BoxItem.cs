@@ -78,7 +78,7 @@ public class UI_Vis_BoxItem : MonoBehaviour {
             if (Fight.activeSelf)
             {
                 Fight_textProgress.text = "" + crateInfo.num + "/" + crateInfo.crateItem.numValMax;
-                Fight_progress.fillAmount = (float)(crateInfo.num) / (float)(crateInfo.crateItem.numValMax);
+                Fight_progress.fillAmount = (float)crateInfo.num / crateInfo.crateItem.numValMax;
                 if (crateInfo.num >= crateInfo.crateItem.numValMax)
                 {
                     Fight.SetActive(false);
