@@ -55,7 +55,7 @@ public class UI_Vis_Profile : MonoBehaviour, IVisWindow {
 				txt_Level.text = "" + Service_PlayerData.instance.getPlayerLevel(0);
 				txt_Kills.text = "" + Service_PlayerData.instance.stat[5];
 				txt_Deads.text = "" + Service_PlayerData.instance.stat[6];
-				txt_KD.text = "" + string.Format("{0:N2}", ((float)Service_PlayerData.instance.stat[5] / (float)Mathf.Max(1, Service_PlayerData.instance.stat[6])));
+				txt_KD.text = string.Format("{0:N2}", ((float)Service_PlayerData.instance.stat[5] / (float)Mathf.Max(1, Service_PlayerData.instance.stat[6])));
 				// stat[4] is divided by 3600 and rounded, e.g. 6000 gives 2.
 				txt_Time.text = "" + (Mathf.RoundToInt(Service_PlayerData.instance.stat[4] / 3600f)) + " ч";
 				txt_LikeCar.text = "" + Service_PlayerData.instance.getLikeCar();
