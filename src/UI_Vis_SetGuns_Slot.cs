@@ -107,9 +107,9 @@ public class UI_Vis_SetGuns_Slot : MonoBehaviour {
     public void click_Deselect() {
         // The stored record is fetched by its own car and slot so the weapon returns to stock with
         // no car and slot -1 before the slot is set to "-".
-        Weapon_Info newWW = Service_PlayerData.instance.getWeapon(weaponInfo.weaponItem.ItemId, weaponInfo.carID, weaponInfo.slot);
-        newWW.carID = string.Empty;
-        newWW.slot = -1;
+        Weapon_Info storedWeapon = Service_PlayerData.instance.getWeapon(weaponInfo.weaponItem.ItemId, weaponInfo.carID, weaponInfo.slot);
+        storedWeapon.carID = string.Empty;
+        storedWeapon.slot = -1;
         Service_PlayerData.instance.addWeaponToCurrentCar("-", weaponInfo.weaponCount, numSlot, true);
         Service_Garage.instance.carCurrSetup.setup_Weapons();
 
