@@ -101,25 +101,25 @@ public class UI_Vis_Settings : MonoBehaviour, IVisWindow {
 		}
 		PlayerPrefs.Save ();
 	}
-	public void SetNotif(bool _n){
-		_n = notification.isOn;
+	public void SetNotif(bool _isOn){
+		_isOn = notification.isOn;
 
-		if (_n) {
+		if (_isOn) {
 			PlayerPrefs.SetInt ("notifications", 1);
 		} else {
 			PlayerPrefs.SetInt ("notifications", 0);
 		}
 		PlayerPrefs.Save ();
 	}
-	public void SetVibration(bool _n){
-		_n = vibrate.isOn;
+	public void SetVibration(bool _isOn){
+		_isOn = vibrate.isOn;
 			
 		//back
 		if (GraphicController.instance) {
-			GraphicController.instance.vibration = _n;
+			GraphicController.instance.vibration = _isOn;
 		}
 
-		if (_n) {
+		if (_isOn) {
 			PlayerPrefs.SetInt ("vibrations", 1);
 		} else {
 			PlayerPrefs.SetInt ("vibrations", 0);
