@@ -63,7 +63,7 @@ public class UI_Vis_Tasks : MonoBehaviour, IVisWindow {
 	}
 	private void spawnItem(GameObject itemPrefab, Quest_Info info = null){
 		Debug.Log ("spawnItem");
-		GameObject item = Instantiate (itemPrefab) as GameObject;
+		GameObject item = Instantiate (itemPrefab);
 		listItemsGO.Add (item);
 		item.transform.SetParent (taskParent);
 		item.transform.localScale = Vector3.one;
