@@ -342,7 +342,7 @@ public class UI_Vis_Lobby : MonoBehaviour, IVisWindow
                 playerItem.setup(players_Info[i][0], players_Info[i][1], players_Info[i][2], players_Info[i][3]);
                 if (players_Info[i][4] != string.Empty && players_Info[i][5] != string.Empty)
                 {
-                    playerItem.GetComponent<UI_Vis_Lobby_Player>().setCarAndTeam(players_Info[i][5], players_Info[i][4], players_Info[i][6]);
+                    playerItem.setCarAndTeam(players_Info[i][5], players_Info[i][4], players_Info[i][6]);
                 }
             }
             else
@@ -514,11 +514,11 @@ public class UI_Vis_Lobby : MonoBehaviour, IVisWindow
 
     public void addSlot(Car_Slot carSlot, int numSlot)
     {
-        GameObject goheader_InfoItem = Instantiate(Service_DataPrefabs.instance.lobbySlotCar);
-        cars_listItemsGO.Add(goheader_InfoItem);
-        goheader_InfoItem.transform.SetParent(cars_scroll_itemParent);
-        goheader_InfoItem.transform.localScale = Vector3.one;
-        UI_Vis_Lobby_Car lobby_Car = goheader_InfoItem.GetComponent<UI_Vis_Lobby_Car>();
+        GameObject carItemGO = Instantiate(Service_DataPrefabs.instance.lobbySlotCar);
+        cars_listItemsGO.Add(carItemGO);
+        carItemGO.transform.SetParent(cars_scroll_itemParent);
+        carItemGO.transform.localScale = Vector3.one;
+        UI_Vis_Lobby_Car lobby_Car = carItemGO.GetComponent<UI_Vis_Lobby_Car>();
         lobby_Car.setup(carSlot, numSlot);
     }
 
@@ -652,16 +652,16 @@ public class UI_Vis_Lobby : MonoBehaviour, IVisWindow
     /// </summary>
     int getReadySlotsNum()
     {
-        int num = 0;
+        int readyCount = 0;
         for (int i = 0; i < allSlots.Length; i++)
         {
             if (allSlots[i].player_ready.activeSelf)
             {
-                num++;
+                readyCount++;
             }
         }
 
-        return num;
+        return readyCount;
     }
 
     public void clickPause()
