@@ -253,21 +253,21 @@ public class Weapon_BarrelController : Photon.MonoBehaviour
         
         // Position in slots 0-2, rotation quaternion x,y,z,w in 3-6; spawnBarrelRPC reads the same
         // order.
-        float[] pos = new float[7];
-        pos[0] = barrelSpawnPoint.position.x;
-        pos[1] = barrelSpawnPoint.position.y;
-        pos[2] = barrelSpawnPoint.position.z;
-        pos[3] = barrelSpawnPoint.transform.rotation.x;
-        pos[4] = barrelSpawnPoint.transform.rotation.y;
-        pos[5] = barrelSpawnPoint.transform.rotation.z;
-        pos[6] = barrelSpawnPoint.transform.rotation.w;
+        float[] pose = new float[7];
+        pose[0] = barrelSpawnPoint.position.x;
+        pose[1] = barrelSpawnPoint.position.y;
+        pose[2] = barrelSpawnPoint.position.z;
+        pose[3] = barrelSpawnPoint.transform.rotation.x;
+        pose[4] = barrelSpawnPoint.transform.rotation.y;
+        pose[5] = barrelSpawnPoint.transform.rotation.z;
+        pose[6] = barrelSpawnPoint.transform.rotation.w;
 
         // IDs are viewID_count, e.g. "1001_2", so they stay unique per car across clients as long
         // as barrels only grows.
         string id = photonView.viewID + "_" + barrels.Count;
         // Buffered so players joining later also create the barrels already placed.
         PhotonNetwork.RPC(photonView, "spawnBarrelRPC", PhotonTargets.AllBuffered, false, 
-            pos, id, carSync.team);
+            pose, id, carSync.team);
     }
 
     public void reloadBarrel()
@@ -288,15 +288,15 @@ public class Weapon_BarrelController : Photon.MonoBehaviour
     }
 
     [PunRPC]
-    public void spawnBarrelRPC(float[] cont, string barrelID, int team)
+    public void spawnBarrelRPC(float[] pose, string barrelID, int team)
     {
         // Keeps at most three live non-gas barrels by dropping the oldest before the new one is
         // added.
         clearBarrel();
 
         Quaternion rot = new Quaternion();
-        rot.Set(cont[3], cont[4], cont[5], cont[6]);
-        GameObject barrel = Instantiate(barrelPrefab, new Vector3(cont[0], cont[1], cont[2]), rot);
+        rot.Set(pose[3], pose[4], pose[5], pose[6]);
+        GameObject barrel = Instantiate(barrelPrefab, new Vector3(pose[0], pose[1], pose[2]), rot);
         Weapon_Barrel myBarrel = barrel.GetComponent<Weapon_Barrel>();
         myBarrel.team = team;
         myBarrel.barrelID = barrelID;
