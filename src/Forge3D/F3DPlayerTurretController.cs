@@ -347,12 +347,12 @@ namespace Forge3D
             {
                 if (targets[i] && targets[i].GetComponent<Car_Sync>())
                 {
-                    bool flag = false;
+                    bool passesAimCheck = false;
                     if (!carSetup.isBot)
                     {
                         // Integer halving means odd screen sizes round down. For example,
                         // 1921×1081 gives 960, 540.
-                        ray_pricel = Camera.main.ScreenPointToRay(new Vector3((float)(Screen.width / 2), (float)(Screen.height / 2), 0f));
+                        ray_pricel = Camera.main.ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, 0f));
                         if (Physics.Raycast(ray_pricel, out hit_pricel, autoFireDist_Max, layerMask))
                         {
                             if (hit_pricel.collider.transform.root != myTransform.root
@@ -360,7 +360,7 @@ namespace Forge3D
                                 && hit_pricel.collider.transform.root.gameObject.GetComponent<Car_Sync>()
                                 && hit_pricel.collider.transform.root.gameObject.GetComponent<Car_Sync>().team != carSetup.carSync.team)
                             {
-                                flag = true;
+                                passesAimCheck = true;
                                 Debug.DrawLine(transform.position, hit_pricel.point, Color.blue);
                             }
                             else
@@ -371,9 +371,9 @@ namespace Forge3D
                     }
                     if (carSetup.isBot)
                     {
-                        flag = true;
+                        passesAimCheck = true;
                     }
-                    if (flag)
+                    if (passesAimCheck)
                     {
                         ray0 = new Ray(transform.position, targets[i].transform.position
                             - myTransform.position);
@@ -600,8 +600,8 @@ namespace Forge3D
             }
             // On a miss within 2500 units the turret keeps its previous aim. While the weapon ray
             // detects something, only tpos is updated.
-            Ray ray0 = Camera.main.ScreenPointToRay(new Vector3((float)(Screen.width / 2), (float)(Screen.height / 2), 0f));
-            if (Physics.Raycast(ray0, out hitInfo, 2500f, layerMaskLook))
+            Ray centreRay = Camera.main.ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, 0f));
+            if (Physics.Raycast(centreRay, out hitInfo, 2500f, layerMaskLook))
             {
                 tpos = hitInfo.point;
                 if (lookAt
