@@ -156,11 +156,10 @@ public class Car_Sync : Photon.MonoBehaviour
             {
                 if (turretController[j] != null)
                 {
-                    GameObject tempObj = new GameObject();
-                    tempObj.name = "target";
-                    temp.Add(tempObj);
-                    var targetTempPos = tempObj.transform;
-                    turretController[j].target = targetTempPos;
+                    GameObject targetObj = new GameObject();
+                    targetObj.name = "target";
+                    temp.Add(targetObj);
+                    turretController[j].target = targetObj.transform;
                 }
             }
         } else
@@ -250,10 +249,8 @@ public class Car_Sync : Photon.MonoBehaviour
         if (ModeController.instance.carsGO == null || SceneManager.GetActiveScene().name == "test_garage" )
             return;
 
-        GameObject[] tempPlayerGO = ModeController.instance.carsGO;
-
         players = new List<GameObject>();
-		bool isValid = false;
+		bool hasUnassignedTeam = false;
 
 		for (int i = 0; i < ModeController.instance.players.Count; i++) 
 		{
@@ -264,7 +261,7 @@ public class Car_Sync : Photon.MonoBehaviour
 					{
 						players.Add(ModeController.instance.players[i].gameObject);
 					}
-				isValid |= ModeController.instance.players[i].team == 0;
+				hasUnassignedTeam |= ModeController.instance.players[i].team == 0;
 			}
 		}
 		
@@ -279,7 +276,7 @@ public class Car_Sync : Photon.MonoBehaviour
             }
         }
 
-		if(isValid){
+		if(hasUnassignedTeam){
 			Invoke("findTargets", 2);
 		}else{
 			CancelInvoke("findTargets");
