@@ -68,12 +68,12 @@ public class Weapon_Barrel : MonoBehaviour
                         if (barrelType == BarrelType.Barrel)
                         {
                             // -1 stands for no owner when myPlayer is unset.
-                            int player = -1;
+                            int ownerViewID = -1;
                             if (myPlayer != null)
-                                player = myPlayer.photonView.viewID;
+                                ownerViewID = myPlayer.photonView.viewID;
                             // The hit car passes its own view ID as the victim and the barrel
                             // owner's ID as the bomber.
-                            other.transform.root.gameObject.GetComponent<Car_Sync>().bangBarrel(barrelID, other.transform.root.gameObject.GetComponent<Car_Sync>().photonView.viewID, player);
+                            other.transform.root.gameObject.GetComponent<Car_Sync>().bangBarrel(barrelID, other.transform.root.gameObject.GetComponent<Car_Sync>().photonView.viewID, ownerViewID);
                         }
     }
 
@@ -84,11 +84,11 @@ public class Weapon_Barrel : MonoBehaviour
     public void startGasBang()
     {
         Debug.Log("startGasBang!");
-        int player = -1;
+        int ownerViewID = -1;
         if (myPlayer != null)
-            player = myPlayer.photonView.viewID;
+            ownerViewID = myPlayer.photonView.viewID;
         // Content order is barrel ID then owner view ID, as a string array.
-        string[] content = new string[] { barrelID, player.ToString() };
+        string[] content = new string[] { barrelID, ownerViewID.ToString() };
         PhotonNetwork.RaiseEvent(ModeController.instance.eventCode_bangGasBarrel, content, true, ModeController.instance.eventOptions_cached);
     }
 
@@ -101,31 +101,31 @@ public class Weapon_Barrel : MonoBehaviour
         Instantiate(bangPrefab, transform.position, Quaternion.identity);
 
         GameObject[] cars = ModeController.instance.carsGO;
-        GameObject myCar = null;
-        GameObject bangCar = null;
+        GameObject hitCar = null;
+        GameObject bomberCar = null;
         // Looks up both cars by view ID among the cars the mode controller lists.
         for (int i = 0; i < cars.Length; i++)
             if(cars[i] != null)
             {
                 if (cars[i].GetComponent<Car_Health>().photonView.viewID == enemyPlayerID)
-                    bangCar = cars[i];
+                    bomberCar = cars[i];
                 if (cars[i].GetComponent<Car_Health>().photonView.viewID == bangPlayerID)
-                    myCar = cars[i];
+                    hitCar = cars[i];
 
             }       
 
         if(barrelType == BarrelType.Barrel)
         {
             Cam_Shake.instance.Shake(true);
-            // myCar is null if no listed car has bangPlayerID; then no car is damaged.
-            if (myCar != null)
-                myCar.GetComponent<Car_Health>().setDamage(damage, bangCar, WeaponType.Ability);
+            // hitCar is null if no listed car has bangPlayerID; then no car is damaged.
+            if (hitCar != null)
+                hitCar.GetComponent<Car_Health>().setDamage(damage, bomberCar, WeaponType.Ability);
         }
 
         if(barrelType == BarrelType.Gas)
         {
-            if (myCar != null)
-                myCar.GetComponent<Car_Health>().setDamage(true, damage, enemyPlayerID);
+            if (hitCar != null)
+                hitCar.GetComponent<Car_Health>().setDamage(true, damage, enemyPlayerID);
         }
 
         // Only the human owner of the barrel untracks it and sees the message; bots and remote
@@ -135,8 +135,8 @@ public class Weapon_Barrel : MonoBehaviour
                 if(myPlayer.GetComponent<Car_Setup>().isBot == false)
                 {
                     myPlayer.GetComponent<Weapon_BarrelController>().clearBarrel(this);
-                    if (myCar != null)
-                        myPlayer.GetComponent<Weapon_BarrelController>().viewMessage("" + myCar.GetComponent<Car_Sync>().username);
+                    if (hitCar != null)
+                        myPlayer.GetComponent<Weapon_BarrelController>().viewMessage("" + hitCar.GetComponent<Car_Sync>().username);
                 }
                         
         Destroy(gameObject);
@@ -149,7 +149,7 @@ public class Weapon_Barrel : MonoBehaviour
     {
         Collider[] colliders = Physics.OverlapSphere(transform.position, radius);
         List<int> col = new List<int>();
-        List<string> colPlayers = new List<string>();
+        List<string> hitUsernames = new List<string>();
         for (int i = 0; i < colliders.Length; i++)
         {
             // A car with several colliders in the sphere adds its view ID once, so it is damaged
@@ -165,17 +165,17 @@ public class Weapon_Barrel : MonoBehaviour
         Instantiate(bangPrefab, transform.position, Quaternion.identity);
 
         GameObject[] cars = ModeController.instance.carsGO;
-        GameObject bangCar = null;
+        GameObject bomberCar = null;
         for (int i = 0; i < cars.Length; i++)
             if (cars[i] != null)
             {
                 if (cars[i].GetComponent<Car_Health>().photonView.viewID == enemyPlayerID)
-                    bangCar = cars[i];
+                    bomberCar = cars[i];
                 
                 for(int j = 0; j < enemyColId.Length; j++)
                     if (cars[i].GetComponent<Car_Health>().photonView.viewID == enemyColId[j])
                     {
-                        colPlayers.Add(cars[i].GetComponent<Car_Sync>().username); 
+                        hitUsernames.Add(cars[i].GetComponent<Car_Sync>().username); 
                         cars[i].GetComponent<Car_Health>().setDamage(true, damage, enemyPlayerID);
                     }
             }
@@ -188,19 +188,19 @@ public class Weapon_Barrel : MonoBehaviour
 
                     // Joins the hit usernames with commas, e.g. ["a","b"] gives "a,b".
                     string userNames = string.Empty;
-                    int iq = 0;
-                    for (int i = 0; i < colPlayers.Count; i++)
+                    int joinedCount = 0;
+                    for (int i = 0; i < hitUsernames.Count; i++)
                     {
-                        userNames += colPlayers[i];
-                        iq ++;
-                        if(iq < colPlayers.Count)
+                        userNames += hitUsernames[i];
+                        joinedCount ++;
+                        if(joinedCount < hitUsernames.Count)
                             userNames +=",";                        
                     }
              
                     
                     // No message when nothing was hit.
-                    if(colPlayers.Count > 0)
-                        myPlayer.GetComponent<Weapon_BarrelController>().viewMessage("" + userNames, colPlayers.Count > 1);
+                    if(hitUsernames.Count > 0)
+                        myPlayer.GetComponent<Weapon_BarrelController>().viewMessage(userNames, hitUsernames.Count > 1);
                 }
 
         Destroy(gameObject);
