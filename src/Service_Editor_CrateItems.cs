@@ -65,20 +65,18 @@ public class Service_Editor_CrateItems : MonoBehaviour
     public Service_Editor_CrateItems_Item getItemByRarity(CrateItem_Rarity rarity_, int level)
     {
         List<Service_Editor_CrateItems_Item> lst = new List<Service_Editor_CrateItems_Item>();
-        string str = string.Empty;
 
         for (int i = 0; i < items.Count; i++)
         {
             if (items[i].rarity == rarity_ && items[i].req_level <= level)
             {
-                str += items[i].id + ", ";
                 lst.Add(items[i]);
             }
         }
 
         // The int overload of Random.Range excludes the max, so rnd is in 0..Count-1; with an
         // empty list it is 0 and the null path is taken.
-        int rnd = Mathf.RoundToInt(UnityEngine.Random.Range(0, lst.Count));
+        int rnd = UnityEngine.Random.Range(0, lst.Count);
 
         if (rnd >= 0 && rnd <= lst.Count - 1)
         {
@@ -95,19 +93,19 @@ public class Service_Editor_CrateItems : MonoBehaviour
 
     public Service_Editor_CrateItems_Item getRandomMoney(float min, float max, CrateItem_Type typeReward)
     {
-        Service_Editor_CrateItems_Item iss = null;
+        Service_Editor_CrateItems_Item moneyItem = null;
         // Returns the last entry of the matching type, not the first, and writes the rolled amount
         // into the shared catalogue entry itself.
         for (int i = 0; i < items.Count; i++)
         {
             if (items[i].typeReward == typeReward)
             {
-                iss = items[i];
-                iss.num = getRandom(min, max);
+                moneyItem = items[i];
+                moneyItem.num = getRandom(min, max);
             }
         }
 
-        return iss;
+        return moneyItem;
     }
 
     int getRandom(float min, float max)
