@@ -83,12 +83,12 @@ public class Service_Garage : MonoBehaviour
         {
             return;
         }
-        GameObject temp_carCurr = Service_DataPrefabs.instance.getCarByName (Service_PlayerData.instance.car_slots[slot].carID);
-        if (temp_carCurr != null) 
+        GameObject carPrefab = Service_DataPrefabs.instance.getCarByName (Service_PlayerData.instance.car_slots[slot].carID);
+        if (carPrefab != null) 
 		{
 			if (UnityEngine.SceneManagement.SceneManager.GetActiveScene ().name == "test_garage") 
 			{
-			    carCurr = Instantiate (temp_carCurr, carSpawnPoint.position, carSpawnPoint.rotation, null);
+			    carCurr = Instantiate (carPrefab, carSpawnPoint.position, carSpawnPoint.rotation, null);
 			    carCurrSetup = carCurr.GetComponent<Car_Setup> ();
 			}
 			Service_PlayerData.instance.addCarToCurrent (Service_PlayerData.instance.car_slots [slot].carID, isNeedSaveToDB);
