@@ -63,7 +63,7 @@ public class UI_Vis_Skins : MonoBehaviour, IVisWindow {
 
 	private void spawnItem(GameObject itemPrefab, Skin_Info skinInfo = null, Service_Editor_Skins.Service_Editor_Skins_Item skinItem = null){
 		Debug.Log ("spawnItem");
-		GameObject item = Instantiate (itemPrefab) as GameObject;
+		GameObject item = Instantiate (itemPrefab);
 		listItemsGO.Add (item);
 		item.transform.SetParent (scroll_itemParent);
 		item.transform.localScale = Vector3.one;
@@ -130,41 +130,41 @@ public class UI_Vis_Skins : MonoBehaviour, IVisWindow {
 	/// weapons and weaponsLevel must each hold at least four entries.
 	/// </summary>
 	public string getStrDataWithSkin(string skin_){
-		string a = ">";
-		a += "";
-		a += "&";
-		a += "false";
-		a += "&";
-		a += Service_PlayerData.instance.displayName;
-		a += "&";
-		a += Service_PlayerData.instance.playerLevel;
-		a += "/";
-		a += Service_PlayerData.instance.carInfoCurr.carID;
-		a += "&";
-		a += Service_PlayerData.instance.carInfoCurr.carLevel;
-		a += "&";
-		a += skin_;
+		string data = ">";
+		data += "";
+		data += "&";
+		data += "false";
+		data += "&";
+		data += Service_PlayerData.instance.displayName;
+		data += "&";
+		data += Service_PlayerData.instance.playerLevel;
+		data += "/";
+		data += Service_PlayerData.instance.carInfoCurr.carID;
+		data += "&";
+		data += Service_PlayerData.instance.carInfoCurr.carLevel;
+		data += "&";
+		data += skin_;
 
-		a += "/";
-		a += Service_PlayerData.instance.carInfoCurr.weapons[0];
-		a += "&";
-		a += Service_PlayerData.instance.carInfoCurr.weaponsLevel[0];
-		a += "/";
-		a += Service_PlayerData.instance.carInfoCurr.weapons[1];
-		a += "&";
-		a += Service_PlayerData.instance.carInfoCurr.weaponsLevel[1];
-		a += "/";
-		a += Service_PlayerData.instance.carInfoCurr.weapons[2];
-		a += "&";
-		a += Service_PlayerData.instance.carInfoCurr.weaponsLevel[2];
-		a += "/";
-		a += Service_PlayerData.instance.carInfoCurr.weapons[3];
-		a += "&";
-		a += Service_PlayerData.instance.carInfoCurr.weaponsLevel[3];
+		data += "/";
+		data += Service_PlayerData.instance.carInfoCurr.weapons[0];
+		data += "&";
+		data += Service_PlayerData.instance.carInfoCurr.weaponsLevel[0];
+		data += "/";
+		data += Service_PlayerData.instance.carInfoCurr.weapons[1];
+		data += "&";
+		data += Service_PlayerData.instance.carInfoCurr.weaponsLevel[1];
+		data += "/";
+		data += Service_PlayerData.instance.carInfoCurr.weapons[2];
+		data += "&";
+		data += Service_PlayerData.instance.carInfoCurr.weaponsLevel[2];
+		data += "/";
+		data += Service_PlayerData.instance.carInfoCurr.weapons[3];
+		data += "&";
+		data += Service_PlayerData.instance.carInfoCurr.weaponsLevel[3];
 
-		a += "/";
-		a += "<";
+		data += "/";
+		data += "<";
 
-		return a;
+		return data;
 	}
 }
