@@ -143,9 +143,9 @@ namespace SmartLocalization{
 		/// </summary>
 		public void Init(){
 
-			TransliteText[] tr = FindObjectsOfType<TransliteText>();
-			foreach (TransliteText i in tr) {
-				i.GetText();
+			TransliteText[] texts = FindObjectsOfType<TransliteText>();
+			foreach (TransliteText text in texts) {
+				text.GetText();
 			}
 		}
 	}
