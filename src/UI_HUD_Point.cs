@@ -8,7 +8,7 @@ public class UI_HUD_Point : MonoBehaviour {
 	public int numPoint;
 	public Image pointCapture;
 	public Text pointName;
-    string[] abc = new string[] { "A", "B", "C", "D", "E", "F", "G" };
+    string[] pointLetters = new string[] { "A", "B", "C", "D", "E", "F", "G" };
 
 	// Use this for initialization
 	void Start () {
@@ -29,7 +29,7 @@ public class UI_HUD_Point : MonoBehaviour {
 
         if (pointName)
         {
-            pointName.text = abc[numPoint - 1];
+            pointName.text = pointLetters[numPoint - 1];
         }
     }
 	
