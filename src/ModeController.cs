@@ -392,7 +392,7 @@ public class ModeController : MonoBehaviour {
     carData += "/" + randCar.ItemId;                                                   //car_idCar
     string lvl_ = "" + UnityEngine.Mathf.RoundToInt(Service_AccountManager.GetRandom(Service_PlayerData.instance.carInfoCurr.carLevel));
     carData += "&" + lvl_;                                                    //car_lvl
-    string skin_ = "" + Service_Editor_Skins.instance.getRandSkinByLevel(randCar.ItemId, int.Parse(lvl_)).skinID;
+    string skin_ = "" + Service_Editor_Skins.instance.getRandSkinByCar(randCar.ItemId, int.Parse(lvl_)).skinID;
     carData += "&" + skin_;                                                                            //car_skin
 
     if (randCar.weapon_1 != "") {

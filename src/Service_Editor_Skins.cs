@@ -40,9 +40,9 @@ public class Service_Editor_Skins : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite its name, level is not used; skins are filtered by carID only.
+    /// level is not used; skins are filtered by carID only.
     /// </summary>
-    public Service_Editor_Skins_Item getRandSkinByLevel(string carID, int level)
+    public Service_Editor_Skins_Item getRandSkinByCar(string carID, int level)
     {
         List<Service_Editor_Skins_Item> itms = new List<Service_Editor_Skins_Item>();
 
