@@ -71,7 +71,7 @@ public class AI_Car : Photon.MonoBehaviour
             GetComponent<RCC_CarControllerV3>().AIController = false;
             // DestroyImmediate removes the controller within this frame; setFromRemoteBot adds a
             // fresh one after 5 seconds.
-            DestroyImmediate(GetComponent<RCC_CarControllerV3>().GetComponent<RCC_AICarController>());
+            DestroyImmediate(GetComponent<RCC_AICarController>());
             if (photonView.isMine)
             {
                 for (int i = 0; i < carSync.carSetup.weapons.Length; i++)
@@ -137,27 +137,27 @@ public class AI_Car : Photon.MonoBehaviour
         else
         {
             currPath = currPointID + "_";
-            int indxAddPoint = getRandom(5f, 1, 5);
+            int nextPointID = getRandom(5f, 1, 5);
             // Only a repeat of the current point moves up; any other draw moves down one and is
             // then clamped. From point 2: a draw of 2 gives 3, 4 gives 3, and 1 gives 0, clamped
             // to 1. From 5, a draw of 5 gives 4.
-            if ((currPointID == indxAddPoint) && currPointID != 5)
+            if ((currPointID == nextPointID) && currPointID != 5)
             {
-                indxAddPoint += 1;
+                nextPointID += 1;
             }
             else
             {
-                indxAddPoint -= 1;
+                nextPointID -= 1;
             }
-            if (indxAddPoint > 5)
+            if (nextPointID > 5)
             {
-                indxAddPoint = 5;
+                nextPointID = 5;
             }
-            if (indxAddPoint < 1)
+            if (nextPointID < 1)
             {
-                indxAddPoint = 1;
+                nextPointID = 1;
             }
-            currPointID = indxAddPoint;
+            currPointID = nextPointID;
             currPath += currPointID;
         }
         if (carAI == null)
@@ -265,7 +265,7 @@ public class AI_Car : Photon.MonoBehaviour
     {
         // Int Range excludes its upper bound, so this draws 0..max; 0 is then clamped to min. For
         // (3f, 1, 3) the draws 0,1,2,3 give 1,1,2,3, so 1 comes up half the time.
-        int number = Mathf.RoundToInt(UnityEngine.Random.Range(0, max + 1));
+        int number = UnityEngine.Random.Range(0, max + 1);
         if (number < min) { number = min; }
         if (number > max) { number = max; }
         return number;
