@@ -25,8 +25,6 @@ public class AdsManager : MonoBehaviour {
     /// </summary>
     public event Action AdsFinished = () => { };
 
-    static Action xm;
-
     // Use this for initialization
     void Start () {
         instance = this;
