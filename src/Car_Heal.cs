@@ -75,7 +75,7 @@ public class Car_Heal : Photon.MonoBehaviour
         healParticle.time = 0f;
         healParticle.Play();
         // Tint red only when a local car exists and is on another team.
-        if (ModeController.instance && (bool)ModeController.instance.myCarSync && carSync.team != ModeController.instance.myCarSync.team)
+        if (ModeController.instance && ModeController.instance.myCarSync && carSync.team != ModeController.instance.myCarSync.team)
         {
             healParticleMain.startColor = Color.red;
         }
