@@ -37,8 +37,6 @@ public class Car_Health : Photon.MonoBehaviour
     public ParticleSystem healParticle;
     private ParticleSystem.MainModule healParticleMain;
 
-    float t;
-
     UI_DamageText damageText;
     bool isTimerDamageText;
     float timerDamageText;
@@ -93,7 +91,6 @@ public class Car_Health : Photon.MonoBehaviour
 
     void Update() {
         if (photonView == null) return;
-        t += Time.deltaTime;
         if (Input.GetKeyDown(KeyCode.R)) {
             if (photonView.isMine) {
                 myTransform.position = startPos.position;
@@ -148,7 +145,7 @@ public class Car_Health : Photon.MonoBehaviour
             } else {
                 damageTimer = 1f;
 
-                PhotonNetwork.RPC(photonView, "setDamageRPC", PhotonTargets.AllBuffered, false, damagePoint, damagePlayerID, 4);
+                PhotonNetwork.RPC(photonView, "setDamageRPC", PhotonTargets.AllBuffered, false, damagePoint, damagePlayerID, (int)WeaponType.Ability);
             }
         }
 
@@ -178,7 +175,7 @@ public class Car_Health : Photon.MonoBehaviour
     }
 	public void setDamage (int damage, GameObject enemyPlayer, WeaponType weaponType) {
         if (isBangTimer) return;
-        // weaponType    machinegun = 0,    shotgun = 1,    rocket = 2,    gaubica = 3,    special = 4,
+        // weaponType    MachineGun = 0,    ShotGun = 1,    Rocket = 2,    Gaubica = 3,    Ability = 4,
 		if (enemyPlayer != null) {
             PhotonView photonViewPlayer = enemyPlayer.GetComponent<PhotonView>();
 
@@ -189,7 +186,7 @@ public class Car_Health : Photon.MonoBehaviour
                 if (!isTimerDamageText) {
                     isTimerDamageText = true;
                     timerDamageText = 0.2f;
-                    damageText = ((GameObject)Instantiate(Service_DataPrefabs.instance.damageText, myTransform.position, myTransform.rotation)).GetComponent<UI_DamageText>();
+                    damageText = Instantiate(Service_DataPrefabs.instance.damageText, myTransform.position, myTransform.rotation).GetComponent<UI_DamageText>();
                     damageText.transform.position = myTransform.position;
                     damageText.transform.rotation = myTransform.rotation;
                 }
@@ -242,7 +239,6 @@ public class Car_Health : Photon.MonoBehaviour
             updatePercent();
 
             if (ModeController.instance.myCar != null && ModeController.instance.myCar.GetComponent<PhotonView>().viewID == playerID) {
-                bl_DamageInfo damageInfo = new bl_DamageInfo(damage);
                 bl_HudDamageManager.instance.OnDamageFunc();
                 if (enemyCar != null) bl_IndicatorUtils.SetIndicator(enemyCar);
             }
@@ -405,10 +401,10 @@ public class Car_Health : Photon.MonoBehaviour
     Vector3 hpScale_cache = Vector3.one;
     [PunRPC]
     void bang(int enemyPlayerID, int killPlayerID, int weaponType) {
-        // weaponType    machinegun = 0,    shotgun = 1,    rocket = 2,    gaubica = 3,    special = 4,
-        GameObject bang = Instantiate(bangPrefab) as GameObject;
-        bang.transform.position = myTransform.position + new Vector3(0f, 1.5f, 0f);
-        bang.transform.rotation = myTransform.rotation;
+        // weaponType    MachineGun = 0,    ShotGun = 1,    Rocket = 2,    Gaubica = 3,    Ability = 4,
+        GameObject explosion = Instantiate(bangPrefab);
+        explosion.transform.position = myTransform.position + new Vector3(0f, 1.5f, 0f);
+        explosion.transform.rotation = myTransform.rotation;
 
         string enemyName = string.Empty;
         int playerID = -1;
@@ -430,19 +426,19 @@ public class Car_Health : Photon.MonoBehaviour
                         c.GetComponent<Car_Sync>().addStat(Mathf.RoundToInt(this.health_max), 1, 0);
                         if (c.GetComponent<PhotonView>().isMine && !c.GetComponent<Car_Setup>().isBot) {
                             switch (weaponType) {
-                                case 0:
+                                case (int)WeaponType.MachineGun:
                                     ModeController.instance.myStatKill_MachineGun++;
                                     break;
-                                case 1:
+                                case (int)WeaponType.ShotGun:
                                     ModeController.instance.myStatKill_ShotGun++;
                                     break;
-                                case 2:
+                                case (int)WeaponType.Rocket:
                                     ModeController.instance.myStatKill_Rocket++;
                                     break;
-                                case 3:
+                                case (int)WeaponType.Gaubica:
                                     ModeController.instance.myStatKill_Gaubica++;
                                     break;
-                                case 4:
+                                case (int)WeaponType.Ability:
                                     ModeController.instance.myStatKill_Ability++;
                                     break;
                             }
@@ -465,7 +461,7 @@ public class Car_Health : Photon.MonoBehaviour
         } else if (ModeController.instance.myCar != null) {
             Vibration.Vibrate(200);
             openDeadWindow();
-            ModeScene.instance.cam.playerCar = bang.transform;
+            ModeScene.instance.cam.playerCar = explosion.transform;
         }
 
         if (carSync) {
