@@ -224,74 +224,74 @@ public class RCC_PhotonNetwork : Photon.MonoBehaviour
 
         {
             object keyword = null;
-            object target_value = null;
+            object turretName = null;
             object target_position = null;
             object target_isFireTarget = null;
 
             carSync.checkTurrets();
 
-            object[] Data = stream.ToArray();
+            object[] data = stream.ToArray();
 
             int i = 0;
             bool isCanRead = false;
-            for (int c = 0; c < Data.Length; c++)
+            for (int c = 0; c < data.Length; c++)
             {
-                if (Data[c] != null)
-                    if (Data[c].ToString() == "pos")
+                if (data[c] != null)
+                    if (data[c].ToString() == "pos")
                     {
                         isCanRead = true;
                     }
 
                 if (isCanRead)
                 {
-                    if (Data.Length - c < 18)
+                    if (data.Length - c < 18)
                         break;
 
                     i = c;
 
-                    keyword = Data[i];
+                    keyword = data[i];
                     i++;
 
-                    if (keyword.ToString() == "pos" && Data[i] is Vector3)
+                    if (keyword.ToString() == "pos" && data[i] is Vector3)
                     {
 
-                        correctPlayerPos = (Vector3)Data[i];
+                        correctPlayerPos = (Vector3)data[i];
 
                     }
 
                     i++;
 
-                    keyword = Data[i];
+                    keyword = data[i];
                     i++;
 
-                    if (keyword != null && keyword.ToString() == "rot" && Data[i] is Quaternion)
+                    if (keyword != null && keyword.ToString() == "rot" && data[i] is Quaternion)
                     {
 
-                        correctPlayerRot = (Quaternion)Data[i];
+                        correctPlayerRot = (Quaternion)data[i];
 
                     }
 
                     i++;
 
-                    keyword = Data[i];
+                    keyword = data[i];
                     i++;
 
-                    if (keyword != null && keyword.ToString() == "vel" && Data[i] is Vector3)
+                    if (keyword != null && keyword.ToString() == "vel" && data[i] is Vector3)
                     {
 
-                        currentVelocity = (Vector3)Data[i];
+                        currentVelocity = (Vector3)data[i];
 
                     }
 
                     i++;
 
-                    keyword = Data[i];
+                    keyword = data[i];
                     i++;
 
-                    if (keyword != null && keyword.ToString() == "usr" && (Data[i] == null || Data[i] is string))
+                    if (keyword != null && keyword.ToString() == "usr" && (data[i] == null || data[i] is string))
                     {
 
-                        carSync.username = (string)Data[i];
+                        carSync.username = (string)data[i];
 
                     }
 
@@ -299,60 +299,60 @@ public class RCC_PhotonNetwork : Photon.MonoBehaviour
 
 
                     i++;
-                    keyword = Data[i];
+                    keyword = data[i];
                     i++;
 
-                    if (keyword != null && keyword.ToString() == "pnt" && Data[i] is int)
+                    if (keyword != null && keyword.ToString() == "pnt" && data[i] is int)
                     {
 
-                        carSync.points = (int)Data[i];
+                        carSync.points = (int)data[i];
 
                     }
 
                     i++;
-                    keyword = Data[i];
+                    keyword = data[i];
                     i++;
 
-                    if (keyword != null && keyword.ToString() == "dmg" && Data[i] is int)
+                    if (keyword != null && keyword.ToString() == "dmg" && data[i] is int)
                     {
 
-                        carSync.damage = (int)Data[i];
+                        carSync.damage = (int)data[i];
 
                     }
 
                     i++;
-                    keyword = Data[i];
+                    keyword = data[i];
                     i++;
 
-                    if (keyword != null && keyword.ToString() == "kls" && Data[i] is int)
+                    if (keyword != null && keyword.ToString() == "kls" && data[i] is int)
                     {
 
-                        carSync.kills = (int)Data[i];
+                        carSync.kills = (int)data[i];
 
                     }
 
                     i++;
-                    keyword = Data[i];
+                    keyword = data[i];
                     i++;
 
-                    if (keyword != null && keyword.ToString() == "dds" && Data[i] is int)
+                    if (keyword != null && keyword.ToString() == "dds" && data[i] is int)
                     {
 
-                        carSync.deads = (int)Data[i];
+                        carSync.deads = (int)data[i];
 
                     }
 
 
 
                     i++;
-                    keyword = Data[i];
+                    keyword = data[i];
                     i++;
 
                     if (keyword != null && keyword.ToString() == "hp")
                     {
 
-                        if (Data[i] is float)
-                            carHealth.health_curr = (float)Data[i];
+                        if (data[i] is float)
+                            carHealth.health_curr = (float)data[i];
 
                         i++;
 
@@ -360,22 +360,22 @@ public class RCC_PhotonNetwork : Photon.MonoBehaviour
 
                     }
 
-                    if (i < Data.Length - 1)
+                    if (i < data.Length - 1)
                         if (carSync != null)
                             for (int k = 0; k < carSync.turretController.Count; k++)
                             {
-                                if (i <= Data.Length - 3)
+                                if (i <= data.Length - 3)
                                 {
 
-                                    target_value = Data[i];
+                                    turretName = data[i];
                                     i++;
-                                    target_position = Data[i];
+                                    target_position = data[i];
                                     i++;
-                                    target_isFireTarget = Data[i];
+                                    target_isFireTarget = data[i];
                                     i++;
-                                    if (target_value != null && target_position is Vector3 && target_isFireTarget is bool)
+                                    if (turretName != null && target_position is Vector3 && target_isFireTarget is bool)
                                         if (carSync.turretController[k] != null)
-                                            if (carSync.turretController[k].transform.parent.parent.name == target_value.ToString())
+                                            if (carSync.turretController[k].transform.parent.parent.name == turretName.ToString())
                                             {
                                                 target.position = (Vector3)target_position;
                                                 carSync.turretController[k].target = target;
