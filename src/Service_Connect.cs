@@ -34,8 +34,7 @@ public class Service_Connect : MonoBehaviour
 	{
 		SceneManager.sceneLoaded += OnSceneLoaded;
 		rangeLevels = new List<int[]>();
-		int[] temp1 = new int[2] { 0, 5 };
-		rangeLevels.Add(temp1);
+		rangeLevels.Add(new int[2] { 0, 5 });
 	}
 
 	void Update() 
