@@ -41,17 +41,17 @@ public class Service_Crates : MonoBehaviour
     public void addCrate(string crateID, bool isNeedSaveStat)
     {
         Service_Editor_Crates.Service_Editor_Crates_Item crateItem = Service_Editor_Crates.instance.getItem(crateID);
-        int t1 = -1;
+        int emptySlotIndex = -1;
         for (int i = 0; i < Service_PlayerData.instance.crates_Data.Count; i++)
         {
             if (Service_PlayerData.instance.crates_Data[i].crateItem == null)
             {
-                t1 = i;
+                emptySlotIndex = i;
             }
         }
-        if (t1 != -1)
+        if (emptySlotIndex != -1)
         {
-            Service_PlayerData.instance.crates_Data[t1].addCrate(crateItem);
+            Service_PlayerData.instance.crates_Data[emptySlotIndex].addCrate(crateItem);
         }
         Service_AccountManager.instance.savePlayerData(false, false, false, false, false, true, isNeedSaveStat, false, false, false);
     }
