@@ -64,9 +64,7 @@ public class UI_Vis_CarInfo : MonoBehaviour, IVisWindow {
 					// 3 gives 100 + 100*0.1*3 = 130.
 					txt_Armor.text = "" + Mathf.RoundToInt(carItem.armor + carItem.armor*Service_Balance.instance.improveCar_Armor * carInfo.carLevel) + " ед.";
 					txt_Speed.text = "" + Mathf.RoundToInt(carItem.speed + carItem.speed * Service_Balance.instance.improveCar_Speed * carInfo.carLevel) + " км/ч";
-				// The values are turned into text and back to get floats, so the division is not
-				// done in integers.
-				img_progress.fillAmount = (float.Parse(carInfo.craft.ToString())/float.Parse(carInfo.req_Craft.ToString()));
+				img_progress.fillAmount = ((float)carInfo.craft / carInfo.req_Craft);
 				progress_full.SetActive(carInfo.craft >= carInfo.req_Craft);
 				btn_craft.SetActive(!carInfo.isCrafted && carInfo.craft >= carInfo.req_Craft && Service_PlayerData.instance.playerLevel >= carInfo.carItem.req_Level);
 				if(carInfo.craft < carInfo.req_Craft)
@@ -85,7 +83,7 @@ public class UI_Vis_CarInfo : MonoBehaviour, IVisWindow {
 			}else{
 				// A car the player does not own yet shows blueprint progress from getCarCraft
 				// against the catalogue requirement.
-				img_progress.fillAmount = (float.Parse(Service_PlayerData.instance.getCarCraft(carItem.ItemId).ToString())/float.Parse(carItem.req_Craft.ToString()));
+				img_progress.fillAmount = ((float)Service_PlayerData.instance.getCarCraft(carItem.ItemId) / carItem.req_Craft);
 				txt_progress.text = "" + Service_PlayerData.instance.getCarCraft(carItem.ItemId) + "/" + carItem.req_Craft;
 				txt_needPlansForCraft.text = "Нехватает " + (carItem.req_Craft - Service_PlayerData.instance.getCarCraft(carItem.ItemId)) + " чертежей для сборки";
 				progress_full.SetActive(false);
