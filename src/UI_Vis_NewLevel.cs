@@ -83,7 +83,7 @@ public class UI_Vis_NewLevel : MonoBehaviour, IVisWindow
 
         for (int i = 0; i < currentCars.Count; i++)
         {
-            GameObject item = Instantiate(Service_DataPrefabs.instance.newLevel_Item) as GameObject;
+            GameObject item = Instantiate(Service_DataPrefabs.instance.newLevel_Item);
             things.Add(item);
             item.transform.SetParent(scroll_itemParent);
 
@@ -96,7 +96,7 @@ public class UI_Vis_NewLevel : MonoBehaviour, IVisWindow
 
         for (int i = 0; i < currentWeapons.Count; i++)
         {
-            GameObject item = Instantiate(Service_DataPrefabs.instance.newLevel_Item) as GameObject;
+            GameObject item = Instantiate(Service_DataPrefabs.instance.newLevel_Item);
             things.Add(item);
             item.transform.SetParent(scroll_itemParent);
 
@@ -106,7 +106,7 @@ public class UI_Vis_NewLevel : MonoBehaviour, IVisWindow
         }
         for (int i = 0; i < currentSkins.Count; i++)
         {
-            GameObject item = Instantiate(Service_DataPrefabs.instance.newLevel_Item) as GameObject;
+            GameObject item = Instantiate(Service_DataPrefabs.instance.newLevel_Item);
             things.Add(item);
             item.transform.SetParent(scroll_itemParent);
 
