@@ -17,7 +17,7 @@ public class replTree : MonoBehaviour {
 
 		foreach(Transform t in trees)
         {
-            GameObject go = Instantiate(fakeTree, t.position, Quaternion.Euler(-90,0,0)) as GameObject; 
+            GameObject go = Instantiate(fakeTree, t.position, Quaternion.Euler(-90,0,0)); 
             // Setting parent afterwards keeps each copy's world position.
             go.transform.parent = parent.transform;
         }
