@@ -136,7 +136,7 @@ public class Weapon_Place : MonoBehaviour
         setControl();
         car.addTurret(turretController);
 
-        weaponLookAt.turret = turret.GetComponent<F3DPlayerTurretController>();
+        weaponLookAt.turret = turretController;
         turretController.target = weaponLookAt.lookObj;
         turretController.photonNetwork = transform.root.GetComponent<RCC_PhotonNetwork>();
         turretController.lookAt = weaponLookAt;
